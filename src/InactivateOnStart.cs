@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class InactivateOnStart : MonoBehaviour
+{
+    void Start()
+    {
+        gameObject.SetActive(false);
+    }
+}

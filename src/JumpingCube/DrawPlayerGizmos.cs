@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace JumpingCube
+{
+    public class DrawPlayerGizmos : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,42 @@
+using AudioVisualizer;
+using UnityEngine;
+
+namespace JumpingCube
+{
+    [CreateAssetMenu(fileName = "LevelInfo", menuName = "JumpingCube/LevelInfo")]
+    public class LevelInfo : ScriptableObject
+    {
+        [HeaderAttribute("Info")]
+        public string levelName;
+        public int totalCrystalNum;
+        public int unlockRequire;
+
+        [HeaderAttribute("Sprite")]
+        public Sprite levelSprite;
+        public Sprite levelSpriteLocked;
+
+        [HeaderAttribute("Audio")]
+        public AudioClip demoAudioClip;
+        public AudioData demoAudioData;
+        public AnimationCurve volumeCurve;
+        public float demoStartSecond;
+        public float demoEndSecond = 10;
+
+        [HeaderAttribute("Color")]
+        public ColorChangeInfo colorInfo;
+
+        [HeaderAttribute("MusicAuthor")]
+        [TextArea]
+        public string musicAuthorInfo;
+
+        public bool IsAvailable()
+        {
+            return PlayerData.IsLevelAvailable(levelName);
+        }
+
+        public bool IsNew()
+        {
+            return PlayerData.IsNewLevel(levelName);
+        }
+    }
+}
