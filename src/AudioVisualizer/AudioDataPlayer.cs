@@ -6,7 +6,6 @@
  * by itself after the last frame.
  */
 using BitStrap;
-using Source;
 using UnityEngine;
 
 namespace AudioVisualizer

@@ -4,7 +4,6 @@
  * value seen so far, so readers get values between 0 and 1.
  */
 using BitStrap;
-using Source;
 using UnityEngine;
 
 namespace AudioVisualizer

@@ -209,15 +209,16 @@ namespace JumpingCube
 
         /// <summary>
         /// Keeps a running sum of rates and returns the first index whose cumulative total reaches
-        /// the roll. For rates 50, 30, 20 and a roll of 70: at i=0 the sum is 50 and 70 is above
-        /// it, so 30 is added; at i=1 the sum is 80 and 70 fits, so 1 is returned. Entries with a
-        /// rate of zero or less are never returned. A roll above the total of all rates gives -1,
-        /// which the caller treats as the fallback.
+        /// the roll; each positive rate is added once, just before its own comparison. For rates
+        /// 50, 0, 30 and a roll of 70: at i=0 the sum is 50 and 70 is above it; i=1 is skipped;
+        /// at i=2 the sum is 80 and 70 fits, so 2 is returned. Entries with a rate of zero or less
+        /// are never returned. A roll above the total of all rates gives -1, which the caller
+        /// treats as the fallback.
         /// </summary>
         int GetRandomBonusIndex()
         {
             float rand = UnityEngine.Random.Range(0f, 100f);
-            float sum = extraBonusRates[0].rate;
+            float sum = 0f;
 
             for (int i = 0; i < extraBonusRates.Length; i++)
             {
@@ -226,14 +227,10 @@ namespace JumpingCube
                     continue;
                 }
 
+                sum += extraBonusRates[i].rate;
                 if (rand <= sum)
                 {
                     return i;
-                }
-
-                if (i < extraBonusRates.Length - 1)
-                {
-                    sum += extraBonusRates[i + 1].rate;
                 }
             }
 
@@ -288,6 +285,7 @@ namespace JumpingCube
 
         public void GetALotOfCrystal()
         {
+            PlayerData.EarnExtraCrystal(10000);
         }
     }
 }

@@ -114,6 +114,7 @@ namespace JumpingCube
         }
         private void Anim_AttackEffect()
         {
+            attackEffect.Play(true);
         }
 
         #region Fire Prefabs
@@ -152,6 +153,8 @@ namespace JumpingCube
             {
                 return;
             }
+            Array.Resize(ref targetBeats, (targetBeats?.Length ?? 0) + 1);
+            targetBeats[targetBeats.Length - 1] = new FireData { targetTransform = beatTransform };
         }
         #endregion
     }
