@@ -86,14 +86,7 @@ namespace Example
             var ui = manager.AddComponent<MenuUIManager>();
             Host.Set(menu, "uiManager", ui);
 
-            var sound = new GameObject("Sound");
-            sound.Add<SoundManager>(new
-            {
-                Assets.clickSound,
-                Assets.shineLongSound,
-                Assets.shineShortSound,
-                audioSource = sound.AddComponent<AudioSource>()
-            });
+            Sound();
             var colorOverlay = new GameObject("ColorOverlay").Add<ColorOverlay>(new { defaultColorInfo = Assets.defaultColor });
 
             var music = new GameObject("MenuMusic");
@@ -252,6 +245,7 @@ namespace Example
                 overlay = overlay.AddComponent<CanvasGroup>(),
                 audioSource = source
             });
+            Sound();
             Button start = Button(null, "ClickToStart", gm, "Play");
             Label("ClickToStartText", start.transform).text = "click to start";
             Host.Set(gm, "clickToStart", start.gameObject);
@@ -301,14 +295,14 @@ namespace Example
         {
             GameObject sign = Resettable("Sign", new Vector3(20f, 3f, 0f));
             sign.AddComponent<SpriteRenderer>();
-            var signShow = sign.Add<ShowByPosition>(new { relativeFromPosition = new Vector3(0f, -3f, 0f), positionCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f) });
+            var signShow = sign.Add<ShowByPosition>(new { relativeFromPosition = new Vector3(0f, -3f, 0f), positionCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f), showDuration = 0.5f });
             sign.Add<BandPosition>(new { freqBandProvider = bandPlayer, band = 3, waitForShow = true, relativePosition = new Vector3(0f, 1f, 0f) });
             var signTrigger = Resettable("SignTrigger", new Vector3(14f, 0f, 0f)).Add<TriggerByPlayerPosition>(new { OnEnter = new UnityEvent() });
             Host.Listen(signTrigger.OnEnter, signShow, "Show");
 
             GameObject tower = Resettable("Tower", new Vector3(36f, 4f, 0f));
             tower.AddComponent<SpriteRenderer>();
-            var towerShow = tower.Add<ShowByXRotation>(new { showDuration = 0.5f });
+            var towerShow = tower.Add<ShowByXRotation>(new { showDuration = 0.1f });
             tower.Add<BandScale>(new { freqBandProvider = spectrum, band = 5, waitForShow = true, maxRelativeScale = 0.5f });
             GameObject hero = Resettable("Hero", new Vector3(40f, 2f, 0f));
             var heroController = hero.Add<HeroController>(new { animPlay = "Wave" });
@@ -319,7 +313,7 @@ namespace Example
 
             var changer = new GameObject("ColorChanger").Add<TriggerChangeColor>(new { colorOverlay, changeInfo = Assets.flashColor });
             var drum = Resettable("Drum", new Vector3(48f, 1f, 0f)).Add<PlayAnimation>();
-            GameObject lamp = Resettable("Lamp", new Vector3(50f, 6f, 0f));
+            GameObject lamp = Resettable("Lamp", new Vector3(50f, 5f, 0f));
             lamp.AddComponent<SpriteRenderer>();
             var lampTrigger = lamp.Add<TriggerByScreenDistance>(new { distance = 400f, OnEnterDistance = new UnityEvent() });
             Host.Listen(lampTrigger.OnEnterDistance, changer, "ChangeColor");
@@ -330,11 +324,11 @@ namespace Example
             cloud.AddComponent<SpriteRenderer>();
             cloud.Add<FloatMoving>(new { xDistance = 1f, yDistance = 0.5f, xSpeed = 1f, ySpeed = 2f });
             GameObject sun = new GameObject("Sun");
-            sun.transform.position = new Vector3(30f, 7f, 0f);
+            sun.transform.position = new Vector3(30f, 5f, 0f);
             sun.AddComponent<SpriteRenderer>();
             sun.Add<AutoRotate>(new { rotationSpeed = 45f });
             GameObject moon = new GameObject("Moon");
-            moon.transform.position = new Vector3(33f, 7f, 0f);
+            moon.transform.position = new Vector3(30f, 2f, 0f);
             moon.AddComponent<SpriteRenderer>();
             moon.Add<RotateAround>(new { center = sun.transform, speed = 30f });
             var gray = Resettable("Gray", Vector3.zero).Add<GrayPosition>(new { grayStart = 0.2f, grayOffset = 0.1f });
@@ -429,6 +423,19 @@ namespace Example
             go.transform.position = position;
             go.Add<AutoReset>(new { Assets.resetCenter });
             return go;
+        }
+
+        /// <summary>The SoundManager that the buttons' PlaySound calls, in each scene that has buttons.</summary>
+        static void Sound()
+        {
+            var sound = new GameObject("Sound");
+            sound.Add<SoundManager>(new
+            {
+                Assets.clickSound,
+                Assets.shineLongSound,
+                Assets.shineShortSound,
+                audioSource = sound.AddComponent<AudioSource>()
+            });
         }
 
         static Camera Camera()
