@@ -7,7 +7,6 @@ using System.Reflection;
 using AudioVisualizer;
 using JumpingCube;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Example
@@ -150,7 +149,6 @@ namespace Example
             tutorial.Add<PlaySound>();
 
             var escape = new GameObject("Escape").AddComponent<HandleEscapeKey>();
-            escape.callbacks = new UnityEvent();
             Host.Listen(escape.callbacks, escape, "MoveAppToBack");
         }
 
@@ -297,7 +295,7 @@ namespace Example
             sign.AddComponent<SpriteRenderer>();
             var signShow = sign.Add<ShowByPosition>(new { relativeFromPosition = new Vector3(0f, -3f, 0f), positionCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f), showDuration = 0.5f });
             sign.Add<BandPosition>(new { freqBandProvider = bandPlayer, band = 3, waitForShow = true, relativePosition = new Vector3(0f, 1f, 0f) });
-            var signTrigger = Resettable("SignTrigger", new Vector3(14f, 0f, 0f)).Add<TriggerByPlayerPosition>(new { OnEnter = new UnityEvent() });
+            var signTrigger = Resettable("SignTrigger", new Vector3(14f, 0f, 0f)).Add<TriggerByPlayerPosition>();
             Host.Listen(signTrigger.OnEnter, signShow, "Show");
 
             GameObject tower = Resettable("Tower", new Vector3(36f, 4f, 0f));
@@ -307,7 +305,7 @@ namespace Example
             GameObject hero = Resettable("Hero", new Vector3(40f, 2f, 0f));
             var heroController = hero.Add<HeroController>(new { animPlay = "Wave" });
             hero.AddComponent<Animator>();
-            var towerTrigger = Resettable("TowerTrigger", new Vector3(36f, 0f, 0f)).Add<TriggerByRealDistance>(new { distance = 8f, OnEnterDistance = new UnityEvent() });
+            var towerTrigger = Resettable("TowerTrigger", new Vector3(36f, 0f, 0f)).Add<TriggerByRealDistance>(new { distance = 8f });
             Host.Listen(towerTrigger.OnEnterDistance, towerShow, "Show");
             Host.Listen(towerTrigger.OnEnterDistance, heroController, "Show");
 
@@ -315,7 +313,7 @@ namespace Example
             var drum = Resettable("Drum", new Vector3(48f, 1f, 0f)).Add<PlayAnimation>();
             GameObject lamp = Resettable("Lamp", new Vector3(50f, 5f, 0f));
             lamp.AddComponent<SpriteRenderer>();
-            var lampTrigger = lamp.Add<TriggerByScreenDistance>(new { distance = 400f, OnEnterDistance = new UnityEvent() });
+            var lampTrigger = lamp.Add<TriggerByScreenDistance>(new { distance = 400f });
             Host.Listen(lampTrigger.OnEnterDistance, changer, "ChangeColor");
             Host.Listen(lampTrigger.OnEnterDistance, drum, "Trigger");
 
@@ -366,7 +364,7 @@ namespace Example
                 chargeEffect = Child(dragon, "Charge").AddComponent<ParticleSystem>(),
                 attackEffect = Child(dragon, "Attack").AddComponent<ParticleSystem>()
             });
-            var trigger = Resettable("DragonTrigger", new Vector3(fireTargets[0] - 5f, 0f, 0f)).Add<TriggerByRealDistance>(new { distance = 10f, OnEnterDistance = new UnityEvent() });
+            var trigger = Resettable("DragonTrigger", new Vector3(fireTargets[0] - 5f, 0f, 0f)).Add<TriggerByRealDistance>(new { distance = 10f });
             Host.Listen(trigger.OnEnterDistance, controller, "Show");
         }
 
