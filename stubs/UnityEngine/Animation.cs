@@ -12,8 +12,8 @@ namespace UnityEngine
     {
         [SerializeField] float m_Time;
         [SerializeField] float m_Value;
-        [SerializeField] float m_InSlope;
-        [SerializeField] float m_OutSlope;
+        [SerializeField] float m_InTangent;
+        [SerializeField] float m_OutTangent;
 
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 
@@ -21,20 +21,20 @@ namespace UnityEngine
         {
             m_Time = time;
             m_Value = value;
-            m_InSlope = inTangent;
-            m_OutSlope = outTangent;
+            m_InTangent = inTangent;
+            m_OutTangent = outTangent;
         }
 
         public float time { get => m_Time; set => m_Time = value; }
         public float value { get => m_Value; set => m_Value = value; }
-        public float inTangent { get => m_InSlope; set => m_InSlope = value; }
-        public float outTangent { get => m_OutSlope; set => m_OutSlope = value; }
+        public float inTangent { get => m_InTangent; set => m_InTangent = value; }
+        public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
     }
 
     [Serializable]
     public class AnimationCurve
     {
-        [SerializeField] Keyframe[] m_Curve;
+        [SerializeField] Keyframe[] m_Keys;
 
         public AnimationCurve(params Keyframe[] keys)
         {
@@ -44,8 +44,8 @@ namespace UnityEngine
         /// <summary>A copy of the keys, sorted by time.</summary>
         public Keyframe[] keys
         {
-            get => (Keyframe[])(m_Curve ?? Array.Empty<Keyframe>()).Clone();
-            set => m_Curve = (value ?? Array.Empty<Keyframe>()).OrderBy(k => k.time).ToArray();
+            get => (Keyframe[])(m_Keys ?? Array.Empty<Keyframe>()).Clone();
+            set => m_Keys = (value ?? Array.Empty<Keyframe>()).OrderBy(k => k.time).ToArray();
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace UnityEngine
         /// </summary>
         public float Evaluate(float time)
         {
-            Keyframe[] curve = m_Curve;
+            Keyframe[] curve = m_Keys;
             if (curve is null || curve.Length == 0)
             {
                 return 0f;

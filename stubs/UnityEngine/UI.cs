@@ -88,7 +88,7 @@ namespace UnityEngine.Events
             }
         }
 
-        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+        [SerializeField] List<PersistentCall> m_StoredCalls = new List<PersistentCall>();
         [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
@@ -105,7 +105,7 @@ namespace UnityEngine.Events
         /// <summary>Calls the stored listeners (skipping destroyed targets), then the run-time ones.</summary>
         public void Invoke()
         {
-            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+            foreach (PersistentCall call in m_StoredCalls.ToArray())
             {
                 call.Invoke();
             }
@@ -145,7 +145,7 @@ namespace UnityEngine.Events
             {
                 throw new ArgumentException("No public method " + method + " taking " + (argument?.GetType().Name ?? "no argument") + " on " + target);
             }
-            m_PersistentCalls.Add(call);
+            m_StoredCalls.Add(call);
         }
     }
 }
