@@ -70,15 +70,20 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                object value = type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
-                    : type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) is not null
-                        ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
+                object value = type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : New(type);
                 if (!type.IsArray && !type.IsGenericType && type != typeof(string))
                 {
                     FillNulls(value, depth + 1);
                 }
                 field.SetValue(target, value);
             }
+        }
+
+        /// <summary>A new instance as the serializer makes one: by the parameterless constructor if there is one, else uninitialized.</summary>
+        internal static object New(Type type)
+        {
+            return type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) is not null
+                ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
         }
 
         /// <summary>Finds a field of any visibility by name, in the class or a base class.</summary>
@@ -173,9 +178,7 @@ namespace UnityEngine
         static object CopyObject(object source, Dictionary<object, object> map)
         {
             Type type = source.GetType();
-            object copy = type.IsValueType ? source
-                : type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) is not null
-                    ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
+            object copy = type.IsValueType ? source : SerializedFields.New(type);
             CopyFields(source, copy, map);
             return copy;
         }

@@ -8,7 +8,6 @@
  * empty string or collection, a new nested object). Empty or bad JSON throws an ArgumentException.
  */
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
@@ -65,9 +64,7 @@ namespace UnityEngine
             {
                 JsonObjectContract contract = base.CreateObjectContract(objectType);
                 contract.CreatorParameters.Clear();
-                contract.OverrideCreator = _ => objectType.IsValueType
-                    || objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) is not null
-                        ? Activator.CreateInstance(objectType, true) : RuntimeHelpers.GetUninitializedObject(objectType);
+                contract.OverrideCreator = _ => SerializedFields.New(objectType);
                 contract.OnDeserializedCallbacks.Add((target, context) => SerializedFields.FillNulls(target));
                 if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(objectType))
                 {
