@@ -84,12 +84,13 @@ namespace JumpingCube.Tests
             Assert.InRange(index, 29, 32);
             Assert.Equal(Frame(desert.bands, index), player.audioBand8);
             gm.Pause();
-            Host.Wait(0.5f);
+            Host.Wait(1f);
             Assert.False(player.IsPlaying() || source.isPlaying);
             Assert.Equal(index, Field<int>(player, "frameIndex"));
             gm.Resume();
             Host.Step();
             Assert.True(player.IsPlaying() && source.isPlaying);
+            Assert.Equal(source.time, desert.times[Field<int>(player, "frameIndex")], 0.02f);
             player.Stop();
             Assert.False(player.IsPlaying() || source.isPlaying);
             player.Play(8.5f);

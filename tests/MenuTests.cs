@@ -275,6 +275,10 @@ namespace JumpingCube.Tests
             var sound = Find<AudioSource>("Sound");
             Assert.Contains(Assets.shineShortSound, sound.oneShots);
             Assert.Contains(Assets.shineLongSound, sound.oneShots);
+            Assert.False(Assets.appManager.IsRunningFromMenu());
+            Host.LoadScene("Main");
+            Host.Wait(2f);
+            Assert.Equal(53, PlayerData.GetTotalCrystal());
             Assert.Equal(0, Host.Errors);
         }
 

@@ -80,16 +80,21 @@ namespace AudioVisualizer
             isPlaying = false;
         }
 
+        /// <summary>
+        /// While paused, startTime holds the elapsed time, so Resume continues from the paused frame.
+        /// </summary>
         public void Pause()
         {
             source.Pause();
             isPlaying = false;
+            startTime = Time.time - startTime;
         }
 
         public void Resume()
         {
             source.UnPause();
             isPlaying = true;
+            startTime = Time.time - startTime;
         }
 
         public override bool IsPlaying()

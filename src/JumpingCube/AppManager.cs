@@ -137,9 +137,9 @@ namespace JumpingCube
             lastPlayedData.crystalCollected = crystalCollected;
         }
 
-        public LastPlayedData GetLastPlayedData()
+        public ref LastPlayedData GetLastPlayedData()
         {
-            return lastPlayedData;
+            return ref lastPlayedData;
         }
 
         public bool IsRunningFromMenu()

@@ -265,7 +265,7 @@ namespace JumpingCube {
         /// 確認遊戲結果，顯示結算畫面
         /// </summary>
         private void ProcessLastPlayData() {
-            LastPlayedData data = appManager.GetLastPlayedData();
+            ref LastPlayedData data = ref appManager.GetLastPlayedData();
             if (data.HasData()) {
                 string levelName = data.levelInfo.levelName;
                 if (data.succeed) {
