@@ -57,11 +57,11 @@ namespace Example
                 case "key" when words.Length == 2 && words[1] == "escape":
                     Host.Key(KeyCode.Escape);
                     break;
-                case "gui" when words.Length > 1:
+                case "gui" when words.Length > 1 && Host.GuiButtons.Contains(string.Join(' ', words.Skip(1))):
                     Host.Gui(string.Join(' ', words.Skip(1)));
                     break;
-                case "button" when words.Length == 3 && InspectorButton(words[1], target, words[2]) is MethodInfo method:
-                    method.Invoke(target is null ? Assets.playerSetting : target.GetComponent(method.DeclaringType), null);
+                case "button" when words.Length == 3 && InspectorButton(words[1], words[2]) is Action press:
+                    press();
                     break;
                 case "load" when words.Length == 2 && Scenes.Names().Contains(words[1]):
                     SceneManager.LoadScene(words[1]);
@@ -70,7 +70,7 @@ namespace Example
                     Show();
                     return;
                 default:
-                    bool named = words[0] is "click" or "drag" or "button" or "load";
+                    bool named = words[0] is "click" or "drag" or "button" or "load" or "gui";
                     Console.WriteLine(named && words.Length > 1 ? "nothing named " + string.Join(' ', words.Skip(1)) : "unknown command: " + string.Join(' ', words));
                     return;
             }
@@ -85,13 +85,16 @@ namespace Example
             return Host.FindAll<Transform>().Select(t => t.gameObject).Where(go => go.name == parts[0]).ElementAtOrDefault(index);
         }
 
-        /// <summary>A [BitStrap.Button] method of a component of the object, or of the PlayerSetting asset.</summary>
-        static MethodInfo InspectorButton(string name, GameObject target, string method)
+        /// <summary>Presses the [BitStrap.Button] method of that name of a component of the named object, or of the PlayerSetting asset; null when there is none.</summary>
+        public static Action InspectorButton(string name, string method)
         {
-            IEnumerable<Type> types = target is not null ? target.GetComponents().Select(c => c.GetType())
-                : name == Assets.playerSetting.name ? new[] { typeof(PlayerSetting) } : new Type[0];
-            return types.Select(t => t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                .FirstOrDefault(m => m is not null && m.IsDefined(typeof(BitStrap.ButtonAttribute), true));
+            GameObject target = Find(name);
+            IEnumerable<object> owners = target is not null ? target.GetComponents()
+                : name == Assets.playerSetting.name ? new object[] { Assets.playerSetting } : new object[0];
+            return owners.SelectMany(o => o.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(m => m.Name == method && m.IsDefined(typeof(BitStrap.ButtonAttribute), true))
+                    .Select(m => (Action)(() => m.Invoke(o, null))))
+                .FirstOrDefault();
         }
 
         static IEnumerable<Component> GetComponents(this GameObject go) => go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == go);

@@ -1,7 +1,7 @@
 /*
  * The example host's scenes, built as the engine would load them from scene files: "Boot", "Main",
- * one scene a level, and "AdTest", with the game's classes wired by their serialized fields and
- * persistent listeners. A level's ground and obstacles are boxes on the ground layer.
+ * one scene a level, "AdTest" and "Examples", with the game's classes wired by their serialized
+ * fields and persistent listeners. A level's ground and obstacles are boxes on the ground layer.
  */
 using System.Reflection;
 using AudioVisualizer;
@@ -61,10 +61,11 @@ namespace Example
                 Host.RegisterScene(level.levelName, () => Level(level, layouts[level.levelName]));
             }
             Host.RegisterScene("AdTest", () => new GameObject("AdTest").Add<TestFirebase>());
+            Host.RegisterScene("Examples", Examples);
         }
 
         /// <summary>The names of the registered scenes.</summary>
-        public static IEnumerable<string> Names() => new[] { "Boot", AppManager.MenuSceneName, "AdTest" }.Concat(layouts.Keys);
+        public static IEnumerable<string> Names() => new[] { "Boot", AppManager.MenuSceneName, "AdTest", "Examples" }.Concat(layouts.Keys);
 
         static void Boot()
         {
@@ -150,6 +151,20 @@ namespace Example
 
             var escape = new GameObject("Escape").AddComponent<HandleEscapeKey>();
             Host.Listen(escape.callbacks, escape, "MoveAppToBack");
+
+            Button debug = Button(canvas.transform, "GetALotOfCrystal", Assets.appManager, "GetALotOfCrystal");
+            Host.Listen(debug.onClick, ui, "UpdateLevelsUI");
+        }
+
+        /// <summary>The raycast probe just left of a ground box; the BitStrap examples each on a child of a parent below a Rigidbody.</summary>
+        static void Examples()
+        {
+            new GameObject("Probe").Add<global::Test>(new { setting = Assets.playerSetting });
+            Box("Box", new Vector3(0.8f, 0f, 0f), new Vector2(1f, 2f), Assets.GroundLayer);
+            var body = new GameObject("Body");
+            body.AddComponent<Rigidbody>();
+            Child(Child(body, "ComponentParent"), "ComponentExample").Add<BitStrap.Examples.ComponentExtensionsExample>();
+            Child(Child(body, "GameObjectParent"), "GameObjectExample").Add<BitStrap.Examples.GameObjectExtensionsExample>();
         }
 
         static LevelButton LevelButton(LevelInfo level, Transform content)

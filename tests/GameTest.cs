@@ -90,6 +90,9 @@ namespace JumpingCube.Tests
             throw new ArgumentException("no field " + name);
         }
 
+        /// <summary>Presses an inspector button of the named object, as the example's `button` command does.</summary>
+        protected static void Press(string name, string method) => Program.InspectorButton(name, method)();
+
         /// <summary>Calls a method of any visibility, as an inspector button or the engine would.</summary>
         protected static object Call(object target, string name, params object[] args)
         {

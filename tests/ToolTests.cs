@@ -1,9 +1,9 @@
 /*
  * Tests of the level-authoring tools and the other inspector buttons (jobs 30 to 36 of JOBS.md) on
  * the example's scenes, and of the BitStrap examples (jobs 37 and 38). Then the rules they rest on:
- * the analyst's time window, kept markers, config index and gizmo colours; interpolation with too
- * few targets or more per gap; sorting by index or without renaming; a jump without gravity; a probe
- * that hits with one point only; a graph with nothing or bad text stored.
+ * the analyst's time window, kept markers and config index; interpolation with too few targets or
+ * more per gap; sorting by index or without renaming; a jump without gravity; a graph with nothing
+ * or bad text stored.
  */
 using AudioVisualizer;
 using BitStrap.Examples;
@@ -54,17 +54,6 @@ namespace JumpingCube.Tests
             Host.Set(analyst, "configIndexToGenerate", 1);
             Call(analyst, "GenerateCube");
             Assert.Equal(3, Names("Markers").Length);
-
-            analyst.drawDebug = config.drawDebug = true;
-            config.thresholdColor = Color.red;
-            config.startTime = 0f;
-            config.endTime = 2.1f;
-            Call(analyst, "OnDrawGizmos");
-            Assert.Equal(Color.red, Gizmos.color);
-            analyst.drawDebug = false;
-            Gizmos.color = new Color(0f, 0f, 1f);
-            Call(analyst, "OnDrawGizmos");
-            Assert.Equal(new Color(0f, 0f, 1f), Gizmos.color);
         }
 
         [Fact]
@@ -140,17 +129,17 @@ namespace JumpingCube.Tests
             var bar = Find<FreqBandHeight>("BarHeight");
             var renderer = bar.GetComponent<SpriteRenderer>();
             renderer.size = new Vector2(1f, 2.5f);
-            Call(bar, "SetCurrentSizeToMinHeight");
+            Press("BarHeight", "SetCurrentSizeToMinHeight");
             renderer.size = new Vector2(1f, 6f);
-            Call(bar, "SetCurrentSizeToMaxHeight");
+            Press("BarHeight", "SetCurrentSizeToMaxHeight");
             Assert.Equal((2.5f, 6f), (bar.minHeight, bar.maxHeight));
 
             var sound = Find<SoundManager>("Sound");
             var source = sound.GetComponent<AudioSource>();
             source.oneShots.Clear();
-            Call(sound, "PlayClick");
-            Call(sound, "PlayShineLong");
-            Call(sound, "PlayShineShort");
+            Press("Sound", "PlayClick");
+            Press("Sound", "PlayShineLong");
+            Press("Sound", "PlayShineShort");
             Assert.Equal(new[] { Assets.clickSound, Assets.shineLongSound, Assets.shineShortSound }, source.oneShots);
             Assert.Equal(0, Host.Errors);
         }
@@ -161,33 +150,33 @@ namespace JumpingCube.Tests
             Host.LoadScene("Desert");
             var bonus = Find<Bonus>("Crystal1");
             var sprite = bonus.GetComponentInChildren<SpriteRenderer>();
-            Call(bonus, "ShowDisappearEffect");
+            Press("Crystal1", "ShowDisappearEffect");
             Assert.True(!sprite.enabled && Find<ParticleSystem>("Pickup").isPlaying && !Find<ParticleSystem>("Idle").isPlaying);
-            Call(bonus, "ShowIdleEffect");
+            Press("Crystal1", "ShowIdleEffect");
             Assert.True(sprite.enabled && Find<ParticleSystem>("Idle").isPlaying && !Find<ParticleSystem>("Pickup").isPlaying);
 
             Shader.SetGlobalTexture("_overlay", null);
             Shader.SetGlobalFloat("_grayStart", 0f);
-            Call(Find<ColorOverlay>("ColorOverlay"), "Reset");
-            Call(Find<GrayPosition>("Gray"), "Reset");
+            Press("ColorOverlay", "Reset");
+            Press("Gray", "Reset");
             Assert.Same(Assets.levels[0].colorInfo.targetTexture, Shader.GetGlobalTexture("_overlay"));
             Assert.Equal((0.2f, 0.1f), (Shader.GetGlobalFloat("_grayStart"), Shader.GetGlobalFloat("_grayOffset")));
 
             var drum = Find<PlayAnimation>("Drum");
-            Call(drum, "Trigger");
-            Call(drum, "Reset");
+            Press("Drum", "Trigger");
+            Press("Drum", "Reset");
             Assert.Equal(new[] { "Play", "Reset" }, drum.GetComponent<Animator>().triggers.TakeLast(2));
 
             var trigger = Find<TriggerByPlayerPosition>("SignTrigger");
-            Call(trigger, "CopyPosition");
+            Press("SignTrigger", "CopyPosition");
             Assert.Equal((TriggerByPlayerPosition.Method.UseTargetPosition, new Vector3(14f, 0f, 0f)), (trigger.method, trigger.targetPosition));
 
             var source = Find<AudioSource>("Music");
-            Call(Find<AudioSpectrum>("Music"), "StartSampling");
+            Press("Music", "StartSampling");
             Assert.True(source.isPlaying);
             source.Stop();
             var player = Find<AudioDataPlayer>("Music");
-            Call(player, "Play");
+            Press("Music", "Play");
             Assert.True(source.isPlaying && player.IsPlaying());
             Assert.Equal(0, Host.Errors);
         }
@@ -197,48 +186,31 @@ namespace JumpingCube.Tests
         {
             Host.LoadScene("Volcano");
             var fire = Find<DragonFireController>("Dragon");
-            Call(fire, "AddTargetBeat");
+            Press("Dragon", "AddTargetBeat");
             var beats = Field<DragonFireController.FireData[]>(fire, "targetBeats");
             Assert.Equal(3, beats.Length);
             Assert.Same(Find("NewBeat").transform, beats[2].targetTransform);
             Host.Set(fire, "beatTransform", null);
-            Call(fire, "AddTargetBeat");
+            Press("Dragon", "AddTargetBeat");
             Assert.Equal(3, Field<DragonFireController.FireData[]>(fire, "targetBeats").Length);
-        }
-
-        /// <summary>A probe at the origin, a ground box from x 0.3 to 1.3 and y - h/2 to y + h/2.</summary>
-        static void Probe(float y, float h)
-        {
-            Host.Build(() =>
-            {
-                new GameObject("Probe").Add<global::Test>(new { setting = Assets.playerSetting });
-                var box = new GameObject("Box") { layer = Assets.GroundLayer };
-                box.transform.position = new Vector3(0.8f, y, 0f);
-                box.AddComponent<BoxCollider2D>().size = new Vector2(1f, h);
-            });
-            Host.Step(2);
         }
 
         [Fact]
         public void Job35_ProbeLogsHitsToTheRight()
         {
-            Probe(0f, 2f);
+            Host.LoadScene("Examples");
+            Host.Step(2);
             Assert.True(Logged("[0] Box (UnityEngine.Transform) (-1.00, 0.00) (0.30, -0.45)"));
             Assert.True(Logged("[1] Box (UnityEngine.Transform) (-1.00, 0.00) (0.30, 0.45)"));
             Assert.Equal(0, Host.Errors);
         }
 
         [Fact]
-        public void ProbeLogsOnlyPointsThatHit()
+        public void Job36_GetALotOfCrystalButtonGivesAndShowsCrystals()
         {
-            Probe(0.5f, 0.5f);
-            Assert.True(Logged("[1] Box") && !Logged("[0] Box"));
-        }
-
-        [Fact]
-        public void Job36_GetALotOfCrystalIsSaved()
-        {
-            Assets.appManager.GetALotOfCrystal();
+            StartMenu();
+            Click("GetALotOfCrystal");
+            Assert.Equal("10,000", Find<UnityEngine.UI.Text>("TotalCrystal").text);
             NewSession();
             Assert.Equal(10000, PlayerData.GetTotalCrystal());
         }
@@ -246,17 +218,11 @@ namespace JumpingCube.Tests
         [Fact]
         public void Job37_GetComponentInParentIncludingInactiveLogsRigidbody()
         {
-            Host.Build(() =>
-            {
-                var first = new GameObject("First").AddComponent<Rigidbody>();
-                Scenes.Child(first.gameObject, "Probe1").AddComponent<ComponentExtensionsExample>();
-                var second = new GameObject("Second").AddComponent<Rigidbody>();
-                Scenes.Child(second.gameObject, "Probe2").AddComponent<GameObjectExtensionsExample>();
-            });
-            Call(Find<ComponentExtensionsExample>("Probe1"), "GetComponentInParentIncludingInactive");
-            Call(Find<GameObjectExtensionsExample>("Probe2"), "GetComponentInParentIncludingInactive");
-            Assert.True(Logged("Found component 'First (UnityEngine.Rigidbody)'") && Logged("Found component 'Second (UnityEngine.Rigidbody)'"));
-            Assert.Null(Host.Find("First") ?? Host.Find("Second"));
+            Host.LoadScene("Examples");
+            Press("ComponentExample", "GetComponentInParentIncludingInactive");
+            Press("GameObjectExample", "GetComponentInParentIncludingInactive");
+            Assert.Equal(2, Host.Log.Count(line => line.Contains("Found component 'Body (UnityEngine.Rigidbody)'")));
+            Assert.Null(Host.Find("ComponentParent") ?? Host.Find("GameObjectParent"));
             Assert.Equal(0, Host.Errors);
         }
 

@@ -41,9 +41,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Adds objects to the active scene; they get their messages once the build is done.</summary>
-        public static void Build(Action build) => Engine.Build(Engine.activeScene, build);
-
         /// <summary>Sets a field of any visibility by name, as the scene loader sets serialized fields; an enum may be given by name.</summary>
         public static void Set(Object target, string field, object value)
         {
@@ -66,6 +63,9 @@ namespace UnityEngine
         public static void Drag(GameObject target, float dx) => EventSystems.EventSystem.QueueDrag(target, dx);
 
         public static void Gui(string label) => GUI.QueueClick(label);
+
+        /// <summary>The labels of the OnGUI buttons of the last frame.</summary>
+        public static IReadOnlyCollection<string> GuiButtons => GUI.drawn;
 
         /// <summary>Gives a trigger its animation events: each method is sent by SendMessage that many seconds after SetTrigger.</summary>
         public static void AnimationEvents(Animator animator, string trigger, params (float seconds, string method)[] events)

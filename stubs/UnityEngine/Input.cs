@@ -85,9 +85,14 @@ namespace UnityEngine
     {
         static readonly List<string> queuedClicks = new List<string>();
         static readonly List<string> clicks = new List<string>();
+        internal static readonly HashSet<string> drawn = new HashSet<string>();
 
-        /// <summary>Nothing is drawn; true once, on the OnGUI of the frame after the host clicked this label.</summary>
-        public static bool Button(Rect position, string text) => clicks.Remove(text);
+        /// <summary>Nothing is drawn, but the label is kept for the host; true once, on the OnGUI of the frame after the host clicked it.</summary>
+        public static bool Button(Rect position, string text)
+        {
+            drawn.Add(text);
+            return clicks.Remove(text);
+        }
 
         /// <summary>Host: a click on the button of that label in the next frame.</summary>
         internal static void QueueClick(string label) => queuedClicks.Add(label);
@@ -96,6 +101,7 @@ namespace UnityEngine
         {
             clicks.AddRange(queuedClicks);
             queuedClicks.Clear();
+            drawn.Clear();
         }
 
         internal static void EndFrame() => clicks.Clear();
@@ -104,6 +110,7 @@ namespace UnityEngine
         {
             queuedClicks.Clear();
             clicks.Clear();
+            drawn.Clear();
         }
     }
 }
