@@ -2,8 +2,7 @@
  * Tests of a level scene (jobs 13 to 22 of JOBS.md) on the example's levels: starting a level, running
  * and jumping, crystals, dying, finishing, level events, the dragon, band-driven scenery, scenery
  * motion and the jump tutorial. Then the rules they rest on: ColorOverlay's waiting colour,
- * CameraFollow's offset, the Player's landing and inverted gravity, out-of-bounds death and
- * PlayerSuperMode.
+ * CameraFollow's offset, out-of-bounds death and PlayerSuperMode.
  */
 using AudioVisualizer;
 using Example;
@@ -81,26 +80,43 @@ namespace JumpingCube.Tests
             Player player = Begin();
             var tail = Field<TailEffect>(player, "tailEffect");
             var hitGround = Field<HitGroundEffect>(player, "hitGroundEffect").GetComponent<ParticleSystem>();
+            var landings = new List<float>();
+            player.OnHitGround += landings.Add;
+            Transform sprite = player.GetComponentInChildren<SpriteRenderer>().transform;
             Assert.True(tail.IsPlaying());
             JumpAt(player, 27f);
             Host.Step();
             Assert.False(tail.IsPlaying());
+            Host.Step(4);
+            Tap();
             float top = 0f;
             WaitFor(() => (top = Math.Max(top, Y(player))) > 1f && Y(player) == 0.5f);
             Assert.InRange(top, 4f, 4.6f);
             Assert.InRange(player.transform.position.x, 31.5f, 32.5f);
+            Assert.True(landings.Single() < -25f);
             Host.Step();
             Assert.True(tail.IsPlaying());
             Assert.Equal(6, hitGround.particleCount);
-            var body = player.GetComponentInChildren<ScaleJuicy>();
-            Assert.True(body.GetComponentInChildren<SpriteRenderer>().transform.localScale.y < 1f);
-            Assert.True(body.GetComponentInChildren<ScaleByBody>().transform.localScale.y < 1f);
+            Assert.True(sprite.localScale.y < 1f && sprite.localPosition.y < 0f);
+            Assert.True(player.GetComponentInChildren<ScaleByBody>().transform.localScale.y < 1f);
 
             JumpAt(player, 44f);
-            WaitFor(() => player.GetCurrentGravityState() < 0f, 1f);
+            WaitFor(() => landings.Count == 2, 1f);
             Host.Step();
-            Assert.Equal(3.5f, Y(player));
-            Assert.True(player.IsRunning());
+            Assert.True(landings[1] > 0f && player.GetCurrentGravityState() == -1f && Y(player) == 3.5f);
+            Assert.True(sprite.localPosition.y > 0f && player.IsRunning());
+            JumpAt(player, 50f);
+            WaitFor(() => landings.Count == 3, 1f);
+            Assert.True(landings[2] < 0f && player.GetCurrentGravityState() == 1f && Y(player) == 0.5f);
+
+            PlayerData.SetCurrentSkin("GoldSkin");
+            player = Begin();
+            Transform eye = player.GetComponentInChildren<MoveByBody>().transform;
+            JumpAt(player, 27f);
+            WaitFor(() => Y(player) > 1f);
+            WaitFor(() => Y(player) == 0.5f);
+            Host.Step();
+            Assert.True(eye.localPosition.y < 0.2f);
             Assert.Equal(0, Host.Errors);
         }
 
@@ -335,35 +351,6 @@ namespace JumpingCube.Tests
             Assert.True(follow.transform.position.x < x + 0.3f * width - 1f);
             follow.ForceUpdate();
             Assert.Equal(new Vector3(x + 0.3f * width, -0.5f, -10f), follow.transform.position);
-            Assert.Equal(0, Host.Errors);
-        }
-
-        [Fact]
-        public void Player_LandingSignAndInvertedGravity()
-        {
-            PlayerData.SetCurrentSkin("GoldSkin");
-            Player player = Begin();
-            var landings = new List<float>();
-            player.OnHitGround += landings.Add;
-            Transform sprite = player.GetComponentInChildren<SpriteRenderer>().transform, eye = player.GetComponentInChildren<MoveByBody>().transform;
-            JumpAt(player, 27f);
-            Host.Step(5);
-            Tap();
-            float top = 0f;
-            WaitFor(() => (top = Math.Max(top, Y(player))) > 1f && landings.Count == 1);
-            Assert.True(top < 4.6f && landings[0] < -25f && Y(player) == 0.5f);
-            Host.Step();
-            Assert.True(sprite.localPosition.y < 0f && eye.localPosition.y < 0.2f);
-
-            JumpAt(player, 44f);
-            WaitFor(() => landings.Count == 2, 1f);
-            Host.Step();
-            Assert.True(landings[1] > 0f && player.GetCurrentGravityState() == -1f && Y(player) == 3.5f);
-            Assert.True(sprite.localPosition.y > 0f);
-
-            JumpAt(player, 50f);
-            WaitFor(() => landings.Count == 3, 1f);
-            Assert.True(landings[2] < 0f && player.GetCurrentGravityState() == 1f && Y(player) == 0.5f);
             Assert.Equal(0, Host.Errors);
         }
 

@@ -153,7 +153,7 @@ namespace JumpingCube
             {
                 return;
             }
-            Array.Resize(ref targetBeats, (targetBeats?.Length ?? 0) + 1);
+            Array.Resize(ref targetBeats, targetBeats.Length + 1);
             targetBeats[targetBeats.Length - 1] = new FireData { targetTransform = beatTransform };
         }
         #endregion

@@ -76,7 +76,10 @@ namespace JumpingCube
             ResetChildrenPosition();
             if (contentTransform.childCount > 0)
             {
-                OnSelectionChanged?.Invoke(selectedIndex, SelectedObject());
+                if (OnSelectionChanged != null)
+                {
+                    OnSelectionChanged(selectedIndex, SelectedObject());
+                }
                 RaiseDelaySelection();
             }
         }
@@ -138,13 +141,19 @@ namespace JumpingCube
             selectedIndex = index;
             unchangedSeconds = 0f;
             waitingForDelay = true;
-            OnSelectionChanged?.Invoke(index, SelectedObject());
+            if (OnSelectionChanged != null)
+            {
+                OnSelectionChanged(index, SelectedObject());
+            }
         }
 
         void RaiseDelaySelection()
         {
             waitingForDelay = false;
-            OnDelaySelection?.Invoke(selectedIndex, SelectedObject());
+            if (OnDelaySelection != null)
+            {
+                OnDelaySelection(selectedIndex, SelectedObject());
+            }
         }
 
         GameObject SelectedObject()
