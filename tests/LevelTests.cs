@@ -38,8 +38,6 @@ namespace JumpingCube.Tests
 
         static float Y(Player player) => player.transform.position.y;
 
-        static bool Emitting(ParticleSystem particles) => Field<bool>(particles, "emitting");
-
         static string Scene => SceneManager.GetActiveScene().name;
 
         [Fact]
@@ -112,17 +110,17 @@ namespace JumpingCube.Tests
             GameObject crystal = Find("Crystal1");
             var idle = crystal.GetComponentsInChildren<ParticleSystem>()[0];
             var pickup = crystal.GetComponentsInChildren<ParticleSystem>()[1];
-            Assert.True(Emitting(idle));
+            Assert.True(idle.isPlaying);
             RunTo(player, 14.5f);
             Host.Step();
             Assert.Equal(1, Field<int>(gm, "crystalCollected"));
             Assert.False(crystal.GetComponentInChildren<SpriteRenderer>().enabled);
-            Assert.True(!Emitting(idle) && Emitting(pickup));
+            Assert.True(!idle.isPlaying && pickup.isPlaying);
 
             Field<GameObject>(gm, "clickToStart").SetActive(true);
             Click("ClickToStart");
             Assert.Equal(0, Field<int>(gm, "crystalCollected"));
-            Assert.True(crystal.GetComponentInChildren<SpriteRenderer>().enabled && Emitting(idle) && !Emitting(pickup));
+            Assert.True(crystal.GetComponentInChildren<SpriteRenderer>().enabled && idle.isPlaying && !pickup.isPlaying);
             Assert.Equal(0, Host.Errors);
         }
 

@@ -1,7 +1,7 @@
 /*
  * Replacement of BitStrap: the inspector attributes and the animation parameter fields. Without an
  * editor the attributes only mark members (a [Button] method is what the host's inspector buttons
- * may call); the parameter fields hold the name of an animator parameter.
+ * may call); the animation parameter types are empty, as nothing reads their parameter's name.
  */
 namespace BitStrap
 {
@@ -22,49 +22,25 @@ namespace BitStrap
             Warning
         }
 
-        public readonly string message;
-        public readonly MessageType type;
-
-        public HelpBoxAttribute(string message, MessageType type)
-        {
-            this.message = message;
-            this.type = type;
-        }
+        public HelpBoxAttribute(string message, MessageType type) { }
     }
 
     /// <summary>Names the Animator field whose parameters the inspector lists for this field.</summary>
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class AnimatorFieldAttribute : Attribute
     {
-        public readonly string animatorFieldName;
-
-        public AnimatorFieldAttribute(string animatorFieldName)
-        {
-            this.animatorFieldName = animatorFieldName;
-        }
+        public AnimatorFieldAttribute(string animatorFieldName) { }
     }
 
     [Serializable]
-    public class BoolAnimationParameter
-    {
-        public string name;
-    }
+    public class BoolAnimationParameter { }
 
     [Serializable]
-    public class IntAnimationParameter
-    {
-        public string name;
-    }
+    public class IntAnimationParameter { }
 
     [Serializable]
-    public class FloatAnimationParameter
-    {
-        public string name;
-    }
+    public class FloatAnimationParameter { }
 
     [Serializable]
-    public class TriggerAnimationParameter
-    {
-        public string name;
-    }
+    public class TriggerAnimationParameter { }
 }

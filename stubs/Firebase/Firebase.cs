@@ -40,8 +40,6 @@ namespace Firebase.Analytics
 
         public Parameter(string parameterName, double parameterValue) : this(parameterName, (object)parameterValue) { }
 
-        public Parameter(string parameterName, string parameterValue) : this(parameterName, (object)parameterValue) { }
-
         Parameter(string name, object value)
         {
             this.name = name;
@@ -56,10 +54,6 @@ namespace Firebase.Analytics
         public static void LogEvent(string name) => LogEvent(name, Array.Empty<Parameter>());
 
         public static void LogEvent(string name, string parameterName, long parameterValue) => LogEvent(name, new Parameter(parameterName, parameterValue));
-
-        public static void LogEvent(string name, string parameterName, double parameterValue) => LogEvent(name, new Parameter(parameterName, parameterValue));
-
-        public static void LogEvent(string name, string parameterName, string parameterValue) => LogEvent(name, new Parameter(parameterName, parameterValue));
 
         public static void LogEvent(string name, params Parameter[] parameters)
         {

@@ -2,8 +2,8 @@
  * Stand-in for the Unity engine: curves, the animator and particles. AnimationCurve evaluates cubic
  * Hermite segments between its keys and holds the end values outside them. Animator records the
  * triggers it is given and sends the animation events that the host gave a trigger by SendMessage
- * once their scaled time has come; nothing is animated. ParticleSystem counts live particles: it
- * emits at its rate while playing, Emit adds a burst, and each lives its lifetime in scaled time.
+ * once their scaled time has come; nothing is animated. ParticleSystem keeps whether it plays and
+ * counts the particles that Emit adds until a stop clears them.
  */
 namespace UnityEngine
 {
@@ -137,25 +137,19 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        [SerializeField] float lifetime = 1f;
-        [SerializeField] float rate = 10f;
-
-        /// <summary>The scaled time at which each live particle dies.</summary>
-        readonly List<double> deaths = new List<double>();
+        int particles;
         bool playing;
-        bool emitting;
-        double due;
 
-        /// <summary>True from Play until stopped with clearing, or stopped and every particle has died.</summary>
+        /// <summary>True from Play until Stop.</summary>
         public bool isPlaying => playing;
 
-        public int particleCount => deaths.Count;
+        public int particleCount => particles;
 
         public void Play(bool withChildren = true)
         {
             foreach (ParticleSystem system in Systems(withChildren))
             {
-                system.playing = system.emitting = true;
+                system.playing = true;
             }
         }
 
@@ -163,42 +157,20 @@ namespace UnityEngine
         {
             foreach (ParticleSystem system in Systems(withChildren))
             {
-                system.emitting = false;
-                system.due = 0;
                 if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear)
                 {
-                    system.deaths.Clear();
+                    system.particles = 0;
                 }
-                system.playing = system.playing && system.deaths.Count > 0;
+                system.playing = false;
             }
         }
 
         /// <summary>Emits that many particles at once, playing or not.</summary>
         public void Emit(int count)
         {
-            for (int i = 0; i < count; i++)
-            {
-                deaths.Add(Time.now + lifetime);
-            }
+            particles += count;
         }
 
         IEnumerable<ParticleSystem> Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
-
-        /// <summary>Removes the dead particles, then emits at the rate while playing.</summary>
-        internal override void EngineUpdate()
-        {
-            deaths.RemoveAll(death => Time.now >= death - 1e-6);
-            if (emitting)
-            {
-                due += rate * Time.deltaTime;
-                int count = (int)due;
-                due -= count;
-                Emit(count);
-            }
-            else if (deaths.Count == 0)
-            {
-                playing = false;
-            }
-        }
     }
 }

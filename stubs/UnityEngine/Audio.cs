@@ -32,11 +32,6 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            if (lengthSamples <= 0 || channels <= 0 || frequency <= 0)
-            {
-                Debug.LogError("AudioClip.Create: length, channels and frequency must be above zero.");
-                return null;
-            }
             return new AudioClip
             {
                 name = name,
@@ -50,10 +45,6 @@ namespace UnityEngine
         /// <summary>Writes interleaved samples from the sample frame offsetSamples on; what passes the end is dropped.</summary>
         public bool SetData(float[] data, int offsetSamples)
         {
-            if (data is null || offsetSamples < 0 || offsetSamples >= samples)
-            {
-                return false;
-            }
             int start = offsetSamples * channels;
             Array.Copy(data, 0, this.data, start, Math.Min(data.Length, this.data.Length - start));
             return true;
@@ -175,11 +166,6 @@ namespace UnityEngine
         /// <summary>Plays a clip once beside the main clip: the clip and the playhead stay as they are.</summary>
         public void PlayOneShot(AudioClip clip)
         {
-            if (clip is null)
-            {
-                Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
-                return;
-            }
             oneShots.Add(clip);
         }
 
@@ -206,11 +192,6 @@ namespace UnityEngine
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
         {
             int n = samples.Length;
-            if (n < 1 || (n & (n - 1)) != 0)
-            {
-                Debug.LogError("GetSpectrumData: the number of samples must be a power of two.");
-                return;
-            }
             Array.Clear(samples);
             if (!playing || m_audioClip is null || channel < 0 || channel >= m_audioClip.channels)
             {

@@ -299,9 +299,6 @@ namespace UnityEngine
                 case GameObject go:
                     DestroyTree(go);
                     break;
-                case Transform:
-                    Debug.LogError("Can't destroy Transform component of '" + obj.name + "'.");
-                    break;
                 case Component c:
                     DestroyComponent(c);
                     break;
@@ -382,11 +379,6 @@ namespace UnityEngine
         internal static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go is null || go.transform.parent is not null)
-            {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-                return;
-            }
             if (dontDestroyScene is null)
             {
                 dontDestroyScene = NewScene("DontDestroyOnLoad");
@@ -481,14 +473,14 @@ namespace UnityEngine
             return found;
         }
 
-        internal static void SendMessage(GameObject go, string name, object value, SendMessageOptions options)
+        internal static void SendMessage(GameObject go, string name, SendMessageOptions options)
         {
             bool received = false;
             if (go.activeInHierarchy)
             {
                 foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray())
                 {
-                    received |= (value is not null && Send(mb, name, value, true)) || Send(mb, name);
+                    received |= Send(mb, name);
                 }
             }
             if (!received && options == SendMessageOptions.RequireReceiver)

@@ -52,9 +52,9 @@ namespace UnityEngine
         }
 
         /// <summary>Adds a listener that the scene stores with the event: it is copied with its object.</summary>
-        public static void Listen(Events.UnityEvent unityEvent, Object target, string method, object argument = null)
+        public static void Listen(Events.UnityEvent unityEvent, Object target, string method)
         {
-            unityEvent.AddPersistentListener(target, method, argument);
+            unityEvent.AddPersistentListener(target, method);
         }
 
         public static void Tap() => Input.QueueTouch();

@@ -7,11 +7,7 @@ namespace UnityEngine
 {
     public enum TouchPhase
     {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Began
     }
 
     /// <summary>The keys that the game reads.</summary>

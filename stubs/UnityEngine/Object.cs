@@ -42,8 +42,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object x, Object y) => !(x == y);
 
-        public static implicit operator bool(Object o) => o != null;
-
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
 
         public override int GetHashCode() => base.GetHashCode();
@@ -81,8 +79,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -96,8 +92,6 @@ namespace UnityEngine
         public bool activeSelf => active;
 
         public bool activeInHierarchy => active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-
-        public SceneManagement.Scene scene => new SceneManagement.Scene(Root.sceneData);
 
         internal GameObject Root => transform.root.gameObject;
 
@@ -119,12 +113,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (GetComponent(require.m_Type0) is null)
                 {
-                    if (needed != null && GetComponent(needed) is null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             if (type == typeof(RectTransform))
@@ -157,16 +148,9 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.FindAllInChildren<T>(includeInactive);
 
-        public T GetComponentInParent<T>() => transform.FindInParent<T>();
-
         public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
-            Engine.SendMessage(this, methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            Engine.SendMessage(this, methodName, value, options);
+            Engine.SendMessage(this, methodName, options);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)
@@ -194,12 +178,6 @@ namespace UnityEngine
 
         public Transform transform => owner.transform;
 
-        public string tag
-        {
-            get => owner.tag;
-            set => owner.tag = value;
-        }
-
         internal override string NameOf() => owner is null ? base.NameOf() : owner.name;
 
         internal override void Rename(string value)
@@ -216,20 +194,13 @@ namespace UnityEngine
 
         public T GetComponent<T>() => owner.GetComponent<T>();
 
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.FindInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.FindAllInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>() => transform.FindInParent<T>();
 
-        public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            owner.SendMessage(methodName, options);
-        }
-
-        /// <summary>Called each frame for active engine components (audio, particles, animators).</summary>
+        /// <summary>Called each frame for active engine components (audio, animators).</summary>
         internal virtual void EngineUpdate() { }
     }
 

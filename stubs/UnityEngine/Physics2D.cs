@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Unity engine: 2D physics. A box collider is an axis-aligned box centred on its
- * transform's position plus the offset, sized by the transform's scale; rotation is ignored.
+ * transform's position, sized by the transform's scale; rotation is ignored.
  * Physics2D.Raycast casts against the boxes, OverlapCollider lists the boxes overlapping one, and
  * each frame Simulate moves the rigidbodies (gravity, velocity, spin; no collision response) and
  * sends OnTriggerEnter2D the first frame that two boxes overlap. The 3D Rigidbody is only a name.
@@ -24,8 +24,6 @@ namespace UnityEngine
             get => m_Mask;
             set => m_Mask = value;
         }
-
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
 
         public static implicit operator LayerMask(int value) => new LayerMask { m_Mask = value };
     }
@@ -55,14 +53,7 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
-        [SerializeField] Vector2 m_Offset;
         [SerializeField] bool m_IsTrigger;
-
-        public Vector2 offset
-        {
-            get => m_Offset;
-            set => m_Offset = value;
-        }
 
         public bool isTrigger
         {
@@ -73,13 +64,13 @@ namespace UnityEngine
         /// <summary>The unscaled size of the shape.</summary>
         internal abstract Vector2 LocalSize { get; }
 
-        /// <summary>The world box: position plus offset times scale, size times the scale's magnitude.</summary>
+        /// <summary>The world box: around the position, size times the scale's magnitude.</summary>
         internal (Vector2 min, Vector2 max) Box
         {
             get
             {
                 Vector3 scale = transform.lossyScale;
-                Vector2 center = (Vector2)transform.position + new Vector2(m_Offset.x * scale.x, m_Offset.y * scale.y);
+                Vector2 center = (Vector2)transform.position;
                 Vector2 half = new Vector2(LocalSize.x * Math.Abs(scale.x), LocalSize.y * Math.Abs(scale.y)) / 2f;
                 return (center - half, center + half);
             }

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Unity engine: cameras and rendering; nothing is drawn. Camera.main is the first
  * enabled camera tagged MainCamera; a camera looks along +z (its rotation is ignored) and maps
- * viewport and world points through its view, orthographic by default. A Renderer is visible when
+ * viewport and world points through its view, orthographic of size 5. A Renderer is visible when
  * its box meets that view, which decides who gets OnWillRenderObject. Sprite, Texture and Font are
  * blank assets, Shader keeps the global properties and Gizmos draws nothing.
  */
@@ -9,11 +9,8 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        /// <summary>The engine's default vertical field of view, used when the camera is not orthographic.</summary>
-        const float FieldOfView = 60f;
-
-        [SerializeField] bool m_Orthographic = true;
-        [SerializeField] float m_OrthographicSize = 5f;
+        /// <summary>Half the height of the view: the engine's default orthographic size.</summary>
+        internal const float HalfHeight = 5f;
 
         public static Camera main
         {
@@ -34,31 +31,13 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic
-        {
-            get => m_Orthographic;
-            set => m_Orthographic = value;
-        }
-
-        public float orthographicSize
-        {
-            get => m_OrthographicSize;
-            set => m_OrthographicSize = value;
-        }
-
         public float aspect => Screen.width / (float)Screen.height;
-
-        /// <summary>Half the height of the view at a distance in front of the camera.</summary>
-        internal float HalfHeight(float depth)
-        {
-            return m_Orthographic ? m_OrthographicSize : depth * (float)Math.Tan(FieldOfView * Mathf.Deg2Rad / 2f);
-        }
 
         /// <summary>Viewport x and y run from 0 at the left and bottom edges to 1 at the right and top; z is the distance in front.</summary>
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             Vector3 eye = transform.position;
-            float half = HalfHeight(position.z);
+            float half = HalfHeight;
             return new Vector3(eye.x + (position.x * 2f - 1f) * half * aspect, eye.y + (position.y * 2f - 1f) * half, eye.z + position.z);
         }
 
@@ -67,7 +46,7 @@ namespace UnityEngine
         {
             Vector3 eye = transform.position;
             float depth = position.z - eye.z;
-            float half = HalfHeight(depth);
+            float half = HalfHeight;
             float x = (1f + (position.x - eye.x) / (half * aspect)) / 2f * Screen.width;
             float y = (1f + (position.y - eye.y) / half) / 2f * Screen.height;
             return new Vector3(x, y, depth);
@@ -91,12 +70,7 @@ namespace UnityEngine
         internal bool IsVisibleFrom(Camera camera)
         {
             Vector3 position = transform.position, scale = transform.lossyScale, eye = camera.transform.position;
-            float depth = position.z - eye.z;
-            if (!camera.orthographic && depth <= 0f)
-            {
-                return false;
-            }
-            float viewHalf = camera.HalfHeight(depth);
+            float viewHalf = Camera.HalfHeight;
             return Math.Abs(position.x - eye.x) < (LocalSize.x * Math.Abs(scale.x)) / 2f + viewHalf * camera.aspect
                 && Math.Abs(position.y - eye.y) < (LocalSize.y * Math.Abs(scale.y)) / 2f + viewHalf;
         }
@@ -104,14 +78,7 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        [SerializeField] Sprite m_Sprite;
         [SerializeField] Vector2 m_Size = new Vector2(1f, 1f);
-
-        public Sprite sprite
-        {
-            get => m_Sprite;
-            set => m_Sprite = value;
-        }
 
         public Vector2 size
         {

@@ -14,8 +14,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => data?.name;
-
-        public bool IsValid() => data is not null;
     }
 
     public static class SceneManager

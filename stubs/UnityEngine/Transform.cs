@@ -27,12 +27,6 @@ namespace UnityEngine
             set => m_LocalPosition = value;
         }
 
-        public Quaternion localRotation
-        {
-            get => m_LocalRotation;
-            set => m_LocalRotation = value;
-        }
-
         public Vector3 localScale
         {
             get => m_LocalScale;
@@ -83,8 +77,6 @@ namespace UnityEngine
                 m_Parent.m_Children.Insert(Math.Clamp(index, 0, m_Parent.m_Children.Count), this);
             }
         }
-
-        public void SetParent(Transform newParent) => SetParent(newParent, true);
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {

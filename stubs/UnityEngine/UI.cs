@@ -1,10 +1,10 @@
 /*
  * Stand-in for the Unity engine: UnityEvent, the UI components and the event system. A UnityEvent
- * keeps the listeners that a scene stores (target, public method, optional argument) in serialized
+ * keeps the listeners that a scene stores (target and public method) in serialized
  * fields, so Instantiate copies them and points them at the copy, and the listeners added at run
  * time apart. Nothing is drawn: Text and Image only hold their values. The event system delivers
  * the clicks and drags that the host queues, on the next frame, to the handlers that the engine
- * would reach: the object must be active, a raycast target and not under a CanvasGroup that blocks
+ * would reach: the object must be active, a raycast target and only under CanvasGroups that block
  * raycasts; a Button also needs to be interactable under its CanvasGroups.
  */
 using System.Reflection;
@@ -19,55 +19,16 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
-        enum ArgumentKind
-        {
-            None,
-            Object,
-            Int,
-            Float,
-            String,
-            Bool
-        }
-
-        /// <summary>A listener stored with the event: a public method of the target, with 0 or 1 argument.</summary>
+        /// <summary>A listener stored with the event: a public method of the target without arguments.</summary>
         [Serializable]
         sealed class PersistentCall
         {
             [SerializeField] internal Object target;
             [SerializeField] internal string method;
-            [SerializeField] internal ArgumentKind kind;
-            [SerializeField] internal Object objectArgument;
-            [SerializeField] internal int intArgument;
-            [SerializeField] internal float floatArgument;
-            [SerializeField] internal string stringArgument;
-            [SerializeField] internal bool boolArgument;
-
-            object Argument => kind switch
-            {
-                ArgumentKind.Object => objectArgument,
-                ArgumentKind.Int => intArgument,
-                ArgumentKind.Float => floatArgument,
-                ArgumentKind.String => stringArgument,
-                _ => boolArgument
-            };
-
-            bool Fits(ParameterInfo[] parameters)
-            {
-                if (kind == ArgumentKind.None)
-                {
-                    return parameters.Length == 0;
-                }
-                if (parameters.Length != 1)
-                {
-                    return false;
-                }
-                Type type = parameters[0].ParameterType;
-                return kind == ArgumentKind.Object && objectArgument is null ? typeof(Object).IsAssignableFrom(type) : type.IsInstanceOfType(Argument);
-            }
 
             internal MethodInfo Find()
             {
-                return target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == method && Fits(m.GetParameters()));
+                return target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == method && m.GetParameters().Length == 0);
             }
 
             internal void Invoke()
@@ -79,7 +40,7 @@ namespace UnityEngine.Events
                 }
                 try
                 {
-                    found.Invoke(target, kind == ArgumentKind.None ? null : new[] { Argument });
+                    found.Invoke(target, null);
                 }
                 catch (TargetInvocationException e)
                 {
@@ -115,35 +76,13 @@ namespace UnityEngine.Events
             }
         }
 
-        /// <summary>Host: stores a listener as a scene does; the argument is a float, int, string, bool or Object.</summary>
-        internal void AddPersistentListener(Object target, string method, object argument)
+        /// <summary>Host: stores a listener as a scene does.</summary>
+        internal void AddPersistentListener(Object target, string method)
         {
             var call = new PersistentCall { target = target, method = method };
-            switch (argument)
-            {
-                case null:
-                    break;
-                case Object value:
-                    (call.kind, call.objectArgument) = (ArgumentKind.Object, value);
-                    break;
-                case int value:
-                    (call.kind, call.intArgument) = (ArgumentKind.Int, value);
-                    break;
-                case float value:
-                    (call.kind, call.floatArgument) = (ArgumentKind.Float, value);
-                    break;
-                case string value:
-                    (call.kind, call.stringArgument) = (ArgumentKind.String, value);
-                    break;
-                case bool value:
-                    (call.kind, call.boolArgument) = (ArgumentKind.Bool, value);
-                    break;
-                default:
-                    throw new ArgumentException("A stored listener's argument is a float, int, string, bool or Object, not " + argument.GetType().Name);
-            }
             if (target is null || call.Find() is null)
             {
-                throw new ArgumentException("No public method " + method + " taking " + (argument?.GetType().Name ?? "no argument") + " on " + target);
+                throw new ArgumentException("No public method " + method + " taking no argument on " + target);
             }
             m_StoredCalls.Add(call);
         }
