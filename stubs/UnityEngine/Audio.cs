@@ -193,7 +193,7 @@ namespace UnityEngine
         {
             int n = samples.Length;
             Array.Clear(samples);
-            if (!playing || m_audioClip is null || channel < 0 || channel >= m_audioClip.channels)
+            if (!playing)
             {
                 return;
             }

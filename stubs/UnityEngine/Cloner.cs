@@ -105,10 +105,6 @@ namespace UnityEngine
     {
         internal static T Instantiate<T>(T original, Transform parent, bool placed, (Vector3 position, Quaternion rotation)? pose) where T : Object
         {
-            if (original is null)
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
             if (original is ScriptableObject asset)
             {
                 var copy = (ScriptableObject)CopyObject(asset, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));

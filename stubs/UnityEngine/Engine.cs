@@ -473,19 +473,14 @@ namespace UnityEngine
             return found;
         }
 
-        internal static void SendMessage(GameObject go, string name, SendMessageOptions options)
+        internal static void SendMessage(GameObject go, string name)
         {
-            bool received = false;
             if (go.activeInHierarchy)
             {
                 foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray())
                 {
-                    received |= Send(mb, name);
+                    Send(mb, name);
                 }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + name + " has no receiver!");
             }
         }
         #endregion

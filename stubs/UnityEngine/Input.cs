@@ -32,10 +32,6 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index)
         {
-            if (index < 0 || index >= touches.Count)
-            {
-                throw new ArgumentException("Index out of bounds.");
-            }
             return touches[index];
         }
 

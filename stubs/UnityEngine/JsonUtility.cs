@@ -29,10 +29,6 @@ namespace UnityEngine
             {
                 throw new ArgumentException("JSON parse error: The document is empty.");
             }
-            if (typeof(Object).IsAssignableFrom(typeof(T)))
-            {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
-            }
             try
             {
                 return JsonConvert.DeserializeObject<T>(json, Settings);

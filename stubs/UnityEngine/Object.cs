@@ -150,7 +150,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
-            Engine.SendMessage(this, methodName, options);
+            Engine.SendMessage(this, methodName);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)
