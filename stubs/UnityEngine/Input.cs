@@ -7,11 +7,7 @@ namespace UnityEngine
 {
     public enum TouchPhase
     {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Began
     }
 
     /// <summary>The keys that the game reads.</summary>
@@ -36,10 +32,6 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index)
         {
-            if (index < 0 || index >= touches.Count)
-            {
-                throw new ArgumentException("Index out of bounds.");
-            }
             return touches[index];
         }
 
