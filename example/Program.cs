@@ -38,6 +38,7 @@ namespace Example
         static void Run(string[] words)
         {
             GameObject target = words.Length > 1 ? Find(words[1]) : null;
+            string rest = string.Join(' ', words.Skip(1));
             float number = 0f;
             bool numeric = words.Length > 1 && float.TryParse(words[^1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
             switch (words[0])
@@ -57,8 +58,8 @@ namespace Example
                 case "key" when words.Length == 2 && words[1] == "escape":
                     Host.Key(KeyCode.Escape);
                     break;
-                case "gui" when words.Length > 1 && Host.GuiButtons.Contains(string.Join(' ', words.Skip(1))):
-                    Host.Gui(string.Join(' ', words.Skip(1)));
+                case "gui" when words.Length > 1 && Host.GuiButtons.Contains(rest):
+                    Host.Gui(rest);
                     break;
                 case "button" when words.Length == 3 && InspectorButton(words[1], words[2]) is Action press:
                     press();
@@ -71,7 +72,7 @@ namespace Example
                     return;
                 default:
                     bool named = words[0] is "click" or "drag" or "button" or "load" or "gui";
-                    Console.WriteLine(named && words.Length > 1 ? "nothing named " + string.Join(' ', words.Skip(1)) : "unknown command: " + string.Join(' ', words));
+                    Console.WriteLine(named && words.Length > 1 ? "nothing named " + rest : "unknown command: " + string.Join(' ', words));
                     return;
             }
             Host.Step();
