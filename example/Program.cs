@@ -57,6 +57,7 @@ namespace Example
                     break;
                 case "key" when words.Length == 2 && words[1] == "escape":
                     Host.Key(KeyCode.Escape);
+                    Host.Step();
                     break;
                 case "gui" when words.Length > 1 && Host.GuiButtons.Contains(rest):
                     Host.Gui(rest);

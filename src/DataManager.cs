@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -222,12 +223,12 @@ public static class DataManager
             {
                 return 0;
             }
-            return float.Parse(value);
+            return float.Parse(value, CultureInfo.InvariantCulture);
         }
 
         public string ToString(float data)
         {
-            return data.ToString();
+            return data.ToString(CultureInfo.InvariantCulture);
         }
     }
 

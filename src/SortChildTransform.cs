@@ -26,7 +26,7 @@ public class SortChildTransform : MonoBehaviour
         }
 
         Array.Sort(childs, delegate (Transform a, Transform b) {
-            return a.localPosition.x - b.localPosition.x < 0 ? -1 : 1;
+            return a.localPosition.x.CompareTo(b.localPosition.x);
         });
 
         string prefix;

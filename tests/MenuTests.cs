@@ -239,6 +239,11 @@ namespace JumpingCube.Tests
             Assert.Equal(Assets.levels[0].musicAuthorInfo, Text("InfoText"));
             Assert.True(dialogs.blocksRaycasts);
             Assert.Null(Host.Find("BarnDanceInfo"));
+            Click("Close");
+            Host.Wait(0.2f);
+            Click("TeamInfo");
+            Host.Wait(1f);
+            Assert.True(dialogs.alpha == 1f && dialogs.blocksRaycasts && dialogs.interactable);
             Assert.Equal(0, Host.Errors);
         }
 
@@ -301,11 +306,19 @@ namespace JumpingCube.Tests
         public void Job11_EscapeMovesAppToBack()
         {
             StartMenu();
+            Func<int> moves = () => Host.Log.Count(line => line.Contains("Android: com.unity3d.player.UnityPlayer.currentActivity.moveTaskToBack(True)"));
 
+            for (int frame = 0; frame < 3; frame++)
+            {
+                Host.Key(KeyCode.Escape);
+                Host.Step();
+            }
+            Assert.Equal(1, moves());
+            Host.Step();
             Host.Key(KeyCode.Escape);
             Host.Step();
 
-            Assert.True(Logged("Android: com.unity3d.player.UnityPlayer.currentActivity.moveTaskToBack(True)"));
+            Assert.Equal(2, moves());
             Assert.Equal(0, Host.Errors);
         }
 

@@ -114,7 +114,7 @@ namespace JumpingCube.Tests
             Call(setting, "CalculateMovingInfo");
             Assert.Equal(0.5f + 1f / 60f, setting.jumpTime, 4);
             Assert.Equal(10f * (0.5f + 1f / 60f), setting.jumpDistance, 4);
-            Assert.Equal(30f * (7f / 30f) - 60f * (13f / 60f) * (13f / 60f), setting.jumpHeight, 4);
+            Assert.Equal(30f * (7f / 30f) - 60f * (7f / 30f) * (7f / 30f), setting.jumpHeight, 4);
             setting.gravity = 0f;
             Call(setting, "CalculateMovingInfo");
             Assert.Equal(0f, setting.jumpDistance);

@@ -52,8 +52,9 @@ namespace JumpingCube
         LastPlayedData lastPlayedData;
 
         /// <summary>
-        /// Builds the player from the current skin's prefab and hands the skin's tail and
-        /// hit-ground effects to it, so a skin change only shows after RebuildPlayer.
+        /// Builds the player from the current skin's prefab (the default skin's when the current one
+        /// is missing) and hands the skin's tail and hit-ground effects to it, so a skin change only
+        /// shows after RebuildPlayer.
         /// </summary>
         public Player GetPlayer()
         {
@@ -64,6 +65,7 @@ namespace JumpingCube
                 if (skin == null)
                 {
                     Debug.Log("can't find skin info: " + PlayerData.GetCurrentSkinName());
+                    skin = GetSkinInfo(DefaultSkins[0]);
                 }
 
                 player = GameObject.Instantiate(skin.playerPrefab).GetComponent<Player>();

@@ -50,6 +50,11 @@ namespace JumpingCube
         GameObject[] dialogs;
 
         /// <summary>
+        /// The close that is still fading out, stopped by the next open.
+        /// </summary>
+        Coroutine closing;
+
+        /// <summary>
         /// Starts fully hidden and not catching input, so the menu below stays usable until a
         /// dialog opens.
         /// </summary>
@@ -136,7 +141,7 @@ namespace JumpingCube
 
         public void Close()
         {
-            StartCoroutine(CloseAnimation());
+            closing = StartCoroutine(CloseAnimation());
         }
 
         /// <summary>
@@ -196,10 +201,16 @@ namespace JumpingCube
 
         /// <summary>
         /// Returns at once when already fully shown, so switching between dialogs while open does
-        /// not replay the fade. Input is enabled before the fade starts.
+        /// not replay the fade. Input is enabled before the fade starts, and a close still fading
+        /// out is stopped so that it does not turn input off afterwards.
         /// </summary>
         IEnumerator OpenAnimation()
         {
+            if (closing != null)
+            {
+                StopCoroutine(closing);
+            }
+
             if (canvasGroup.alpha == 1f && canvasGroup.blocksRaycasts && canvasGroup.interactable)
             {
                 yield break;

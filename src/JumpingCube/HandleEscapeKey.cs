@@ -8,7 +8,7 @@ namespace JumpingCube
         public UnityEvent callbacks;
         private void Update()
         {
-            if(Input.GetKey(KeyCode.Escape))
+            if(Input.GetKeyDown(KeyCode.Escape))
             {
                 callbacks.Invoke();
             }
@@ -16,9 +16,11 @@ namespace JumpingCube
 
         public void MoveAppToBack()
         {
-            AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-            jo.Call<bool>("moveTaskToBack",true);
+            using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+            {
+                jo.Call<bool>("moveTaskToBack",true);
+            }
         }
     }
 }

@@ -52,7 +52,7 @@ namespace JumpingCube
             // t' little than t
             // t = -1 * Vj / g * 2
             float tPrime = t / 2 - deltaT;
-            jumpHeight = jumpSpeed * tPrime + 0.5f * (gravity * (tPrime - deltaT)) * (tPrime - deltaT);
+            jumpHeight = jumpSpeed * tPrime + 0.5f * (gravity * tPrime) * tPrime;
         }
     }
 }

@@ -18,6 +18,10 @@ namespace JumpingCube
         }
         void OnTriggerEnter2D(Collider2D collision)
         {
+            if (tutorial.activeSelf)
+            {
+                return;
+            }
             StartCoroutine(WaitForClick());
         }
 
@@ -44,6 +48,7 @@ namespace JumpingCube
             player.RunWithoutWait();
             player.Jump();
             PlayerData.FinishTutorialJump();
+            Destroy(this);
         }
     }
 }

@@ -1,11 +1,12 @@
 /*
  * Stand-in for the Unity engine: the bridge to Java on an Android device. There is no device, so a
  * static field read or a method call writes a log line of the call and answers true for a bool, a
- * new object standing for the result for an AndroidJavaObject, and the default otherwise.
+ * new object standing for the result for an AndroidJavaObject, and the default otherwise. Dispose
+ * has no Java reference to release.
  */
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         /// <summary>What this object stands for, as written in the log: a class name or the call that gave it.</summary>
         readonly string description;
@@ -14,6 +15,8 @@ namespace UnityEngine
         {
             this.description = description;
         }
+
+        public void Dispose() { }
 
         public T GetStatic<T>(string fieldName) => Answer<T>(description + "." + fieldName);
 

@@ -557,10 +557,15 @@ namespace UnityEngine
             {
                 if (ReferenceEquals(co.owner, owner))
                 {
-                    co.done = true;
-                    coroutines.Remove(co);
+                    StopCoroutine(co);
                 }
             }
+        }
+
+        internal static void StopCoroutine(Coroutine co)
+        {
+            co.done = true;
+            coroutines.Remove(co);
         }
         #endregion
 

@@ -1,7 +1,8 @@
 /*
  * Stand-in for the Unity engine: input and the immediate-mode GUI. There is no device: the host
  * queues touches, held keys and GUI button clicks for the next frame. At the start of that frame
- * they become current, for that one frame only, and at its end they are cleared.
+ * they become current, for that one frame only, and at its end they are cleared. A key queued for
+ * two frames in a row is held through both: it goes down only in the first.
  */
 namespace UnityEngine
 {
@@ -27,6 +28,7 @@ namespace UnityEngine
         static readonly List<Touch> touches = new List<Touch>();
         static readonly HashSet<KeyCode> queuedKeys = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> lastKeys = new HashSet<KeyCode>();
 
         public static int touchCount => touches.Count;
 
@@ -35,8 +37,8 @@ namespace UnityEngine
             return touches[index];
         }
 
-        /// <summary>True while the key is held: in the frame after the host queued it.</summary>
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
+        /// <summary>True in the frame that the key goes down: held in this frame and not in the one before.</summary>
+        public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !lastKeys.Contains(key);
 
         /// <summary>Host: a touch that begins in the next frame.</summary>
         internal static void QueueTouch() => queuedTouches.Add(new Touch { phase = TouchPhase.Began });
@@ -58,6 +60,8 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             touches.Clear();
+            lastKeys.Clear();
+            lastKeys.UnionWith(keys);
             keys.Clear();
             GUI.EndFrame();
         }
@@ -68,6 +72,7 @@ namespace UnityEngine
             queuedTouches.Clear();
             queuedKeys.Clear();
             EndFrame();
+            lastKeys.Clear();
             GUI.Reset();
             EventSystems.EventSystem.Reset();
         }
