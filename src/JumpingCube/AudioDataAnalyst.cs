@@ -40,7 +40,7 @@ namespace JumpingCube
         public float gizmosSize = 1;
 
 
-        [HeaderAttribute("Generate")]
+        [Header("Generate")]
         [SerializeField]
         private GameObject prefabToGenerate;
         [SerializeField]

@@ -15,7 +15,7 @@ namespace JumpingCube
 
         [SerializeField]
         private GameObject fireballPrefab;
-        [RangeAttribute(1, 10)]
+        [Range(1, 10)]
         [SerializeField]
         private int prefabNum = 3;
         [SerializeField]

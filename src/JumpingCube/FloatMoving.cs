@@ -4,17 +4,17 @@ namespace JumpingCube
 {
     public class FloatMoving : MonoBehaviour
     {
-        [RangeAttribute(0, 10)]
+        [Range(0, 10)]
         public float xDistance = 0;
-        [RangeAttribute(0,10)]
+        [Range(0,10)]
         public float yDistance = 0;
 
-        [RangeAttribute(0.1f, 10)]
+        [Range(0.1f, 10)]
         public float xSpeed = 0.1f;
-        [RangeAttribute(0.1f, 10)]
+        [Range(0.1f, 10)]
         public float ySpeed = 0.1f;
 
-        [RangeAttribute(0, 2 * Mathf.PI)]
+        [Range(0, 2 * Mathf.PI)]
         public float timeOffset = 0;
 
         private Vector3 origin;

@@ -16,7 +16,7 @@ namespace JumpingCube
         public LevelInfo levelInfo;
         public AudioVisualizer.AudioDataPlayer audioBandPlayer;
 
-        [RangeAttribute(0.1f, 2)]
+        [Range(0.1f, 2)]
         public float timeScale = 1;
         public Camera gameCamera;
         public float startSecond;
@@ -25,7 +25,7 @@ namespace JumpingCube
         [SerializeField]
         private CanvasGroup overlay;
         [SerializeField]
-        [RangeAttribute(0.5f, 3)]
+        [Range(0.5f, 3)]
         private float fadeTime = 1;
 
         [SerializeField]
@@ -33,7 +33,7 @@ namespace JumpingCube
         [SerializeField]
         private AudioSource audioSource;
         [SerializeField]
-        [RangeAttribute(0,5)]
+        [Range(0,5)]
         private float musicFadeInTime;
 
         private Player player;

@@ -8,7 +8,7 @@ namespace JumpingCube
         public Transform parentTransform;
         public GameObject prefab;
         public PlayerSetting playerSetting;
-        [RangeAttribute(1, 2)]
+        [Range(1, 2)]
         public int num = 1;
 
         [BitStrap.Button]

@@ -6,26 +6,26 @@ namespace JumpingCube
     [CreateAssetMenu(fileName = "LevelInfo", menuName = "JumpingCube/LevelInfo")]
     public class LevelInfo : ScriptableObject
     {
-        [HeaderAttribute("Info")]
+        [Header("Info")]
         public string levelName;
         public int totalCrystalNum;
         public int unlockRequire;
 
-        [HeaderAttribute("Sprite")]
+        [Header("Sprite")]
         public Sprite levelSprite;
         public Sprite levelSpriteLocked;
 
-        [HeaderAttribute("Audio")]
+        [Header("Audio")]
         public AudioClip demoAudioClip;
         public AudioData demoAudioData;
         public AnimationCurve volumeCurve;
         public float demoStartSecond;
         public float demoEndSecond = 10;
 
-        [HeaderAttribute("Color")]
+        [Header("Color")]
         public ColorChangeInfo colorInfo;
 
-        [HeaderAttribute("MusicAuthor")]
+        [Header("MusicAuthor")]
         [TextArea]
         public string musicAuthorInfo;
 

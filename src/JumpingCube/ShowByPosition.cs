@@ -7,7 +7,7 @@ namespace JumpingCube
         public Vector3 relativeFromPosition;
         private Vector3 targetPosition;
 
-        [RangeAttribute(0.1f, 2)]
+        [Range(0.1f, 2)]
         public float showDuration = 1;
 
         public AnimationCurve positionCurve;

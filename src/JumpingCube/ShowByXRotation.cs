@@ -6,7 +6,7 @@ namespace JumpingCube
     {
         Quaternion targetRotation;
 
-        [RangeAttribute(0.1f, 1)]
+        [Range(0.1f, 1)]
         public float showDuration = 1;
 
         private bool showing = false;
