@@ -247,7 +247,7 @@ public static class DataManager
 
     #endregion
 
-    #region Tepmlates
+    #region Templates
 
     public interface IConverter<T>
     {

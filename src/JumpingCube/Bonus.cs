@@ -30,8 +30,8 @@ namespace JumpingCube
         /// </summary>
         private void OnTriggerEnter2D(Collider2D collision)
         {
-            GameManager fm = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
-            fm.OnCollectCrystal(this);
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            gameManager.OnCollectCrystal(this);
 
             ShowDisappearEffect();
         }

@@ -75,7 +75,7 @@ namespace JumpingCube {
                 FirebaseManager.Instance.LogUseSkin(PlayerData.GetCurrentSkinName());
                 StartCoroutine(LoadScene(levelInfo));
             } else {
-                uiManager.OpenTryOrUnlcokDialog(
+                uiManager.OpenTryOrUnlockDialog(
                     delegate () {
                         AdMobManager.Instance.ShowVideo();
                         tryLevel = levelInfo;

@@ -185,7 +185,7 @@ namespace JumpingCube {
             audioSource.mute = false;
         }
 
-        public void OpenTryOrUnlcokDialog(System.Action onClickTry, System.Action onClickUnlock) {
+        public void OpenTryOrUnlockDialog(System.Action onClickTry, System.Action onClickUnlock) {
             dialog.OpenTryOrUnlockDialog(onClickTry, onClickUnlock);
         }
 
@@ -298,7 +298,7 @@ namespace JumpingCube {
             SkinButton[] buttons = skinScroll.GetComponentsInChildren<SkinButton>();
             if (buttons != null) {
                 for (int i = 0; i < buttons.Length; i++) {
-                    buttons[i].Refersh();
+                    buttons[i].Refresh();
                 }
             }
         }

@@ -28,7 +28,7 @@ namespace JumpingCube
             { player.checkFrontCollision = false; }
         }
 
-        private void DisableSuperMode(float obj)
+        private void DisableSuperMode(float velocity)
         {
             player.checkFrontCollision = true;
         }

@@ -27,10 +27,10 @@ namespace JumpingCube
         public void Init(MenuManager menu, AppManager appManager, SkinInfo skinInfo)
         {
             this.skinInfo = skinInfo;
-            Refersh();
+            Refresh();
         }
 
-        public void Refersh()
+        public void Refresh()
         {
             skinImage.sprite = skinInfo.previewSprite;
 
@@ -58,8 +58,8 @@ namespace JumpingCube
             var easyScroll = GetComponentInParent<EasyScroll>();
             if (transform.GetSiblingIndex() == easyScroll.GetSelectedIndex())
             {
-                var sm = GameObject.FindGameObjectWithTag("MenuManager").GetComponent<MenuManager>();
-                sm.OnClickSkin(this, skinInfo);
+                var menuManager = GameObject.FindGameObjectWithTag("MenuManager").GetComponent<MenuManager>();
+                menuManager.OnClickSkin(this, skinInfo);
             }
         }
     }
