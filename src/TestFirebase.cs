@@ -5,7 +5,6 @@ using GoogleMobileAds.Api;
 public class TestFirebase : MonoBehaviour
 {
     RewardBasedVideoAd rewardBasedVideo;
-    public TestFirebase() {}
 
     // Use this for initialization
     void Start()

@@ -280,7 +280,7 @@ namespace JumpingCube {
                             FirebaseManager.Instance.LogClearReward(levelName);
                         }
 
-                        PlayerData.RecordFinishLevel(levelName, crystal, (float)crystal / (float)data.levelInfo.totalCrystalNum);
+                        PlayerData.RecordFinishLevel(levelName, crystal, (float)crystal / data.levelInfo.totalCrystalNum);
                         uiManager.UpdateLevelsUI();
                     } else {
                         // 關卡還不可遊玩，不需額外處理

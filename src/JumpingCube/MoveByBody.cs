@@ -32,9 +32,6 @@ namespace JumpingCube
 
         public override void UpdateComponent(float deltaTime)
         {
-            float oldXScale = scaleJuicy.GetXScale();
-            float oldYScale = scaleJuicy.GetYScale();
-
             var anchorPos = GetAnchorPos();
             var newPos = new Vector3(
                 anchorPos.x + relativePos.x,

@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace JumpingCube
 {
-    public class PlaySound : MonoBehaviour, IPointerClickHandler, IEventSystemHandler
+    public class PlaySound : MonoBehaviour, IPointerClickHandler
     {
         private enum SoundType
         {

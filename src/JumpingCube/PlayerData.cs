@@ -35,8 +35,6 @@ namespace JumpingCube
         public string[] unlockedSkins;
         public string[] usedSkins;
 
-        public PlayerData() { }
-
         private static bool HasSaveFile()
         {
             return DataManager.HasFile(fileName);
