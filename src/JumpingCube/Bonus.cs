@@ -30,7 +30,7 @@ namespace JumpingCube
         /// </summary>
         private void OnTriggerEnter2D(Collider2D collision)
         {
-            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            GameManager gameManager = GameObject.FindGameObjectWithTag(GameManager.GameManagerTag).GetComponent<GameManager>();
             gameManager.OnCollectCrystal(this);
 
             ShowDisappearEffect();

@@ -175,7 +175,7 @@ namespace JumpingCube
             {
                 crystalNum.GetComponent<Animator>().SetTrigger("Click");
                 yield return new WaitForSeconds(1.5f);
-                MenuManager manager = GameObject.FindGameObjectWithTag("MenuManager").GetComponent<MenuManager>();
+                MenuManager manager = GameObject.FindGameObjectWithTag(MenuManager.MenuManagerTag).GetComponent<MenuManager>();
                 yield return StartCoroutine(manager.GetClearReward());
             }
 

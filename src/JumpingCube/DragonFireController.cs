@@ -48,7 +48,7 @@ namespace JumpingCube
         void Start()
         {
             dragonController = GetComponent<DragonController>();
-            var gm = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            var gm = GameObject.FindGameObjectWithTag(GameManager.GameManagerTag).GetComponent<GameManager>();
             playerTransform = gm.GetPlayer().transform;
 
             CreatePrefabs();

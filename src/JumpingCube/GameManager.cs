@@ -114,7 +114,7 @@ namespace JumpingCube
         {
             yield return StartCoroutine(FadeOut(wait));
 
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+            UnityEngine.SceneManagement.SceneManager.LoadScene(AppManager.MenuSceneName);
         }
 
         public Player GetPlayer()

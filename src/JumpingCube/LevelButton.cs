@@ -71,14 +71,14 @@ namespace JumpingCube
             if(transform.GetSiblingIndex() == easyScroll.GetSelectedIndex())
             {
                 //Clicked
-                MenuManager menuManager = GameObject.FindGameObjectWithTag("MenuManager").GetComponent<MenuManager>();
+                MenuManager menuManager = GameObject.FindGameObjectWithTag(MenuManager.MenuManagerTag).GetComponent<MenuManager>();
                 menuManager.OnClickLevel(this, levelInfo);
             }
         }
 
         public void OnClickInfoButton()
         {
-            MenuUIManager uiManager = GameObject.FindGameObjectWithTag("MenuManager").GetComponent<MenuUIManager>();
+            MenuUIManager uiManager = GameObject.FindGameObjectWithTag(MenuManager.MenuManagerTag).GetComponent<MenuUIManager>();
             uiManager.ShowMusicAuthorInfo(levelInfo);
         }
     }

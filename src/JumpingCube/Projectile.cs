@@ -17,7 +17,7 @@ namespace JumpingCube
 
         void Start()
         {
-            var gm = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            var gm = GameObject.FindGameObjectWithTag(GameManager.GameManagerTag).GetComponent<GameManager>();
             playerTransform = gm.GetPlayer().transform;
             sqrRadious = colliderRadious * colliderRadious;
 

@@ -58,7 +58,7 @@ namespace JumpingCube
             var easyScroll = GetComponentInParent<EasyScroll>();
             if (transform.GetSiblingIndex() == easyScroll.GetSelectedIndex())
             {
-                var menuManager = GameObject.FindGameObjectWithTag("MenuManager").GetComponent<MenuManager>();
+                var menuManager = GameObject.FindGameObjectWithTag(MenuManager.MenuManagerTag).GetComponent<MenuManager>();
                 menuManager.OnClickSkin(this, skinInfo);
             }
         }

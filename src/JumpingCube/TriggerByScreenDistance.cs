@@ -18,7 +18,7 @@ namespace JumpingCube
         // Use this for initialization
         void Start()
         {
-            var gm = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            var gm = GameObject.FindGameObjectWithTag(GameManager.GameManagerTag).GetComponent<GameManager>();
             target = gm.GetPlayer().transform;
 
             theRenderer = GetComponent<Renderer>();
