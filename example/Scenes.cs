@@ -303,7 +303,7 @@ namespace Example
             }
         }
 
-        /// <summary>The level events and scenery of jobs 18 to 21, each on its own object.</summary>
+        /// <summary>The level events and scenery, each on its own object.</summary>
         static void Scenery(GameManager gm, AudioDataPlayer bandPlayer, AudioSpectrum spectrum, ColorOverlay colorOverlay, Transform goal)
         {
             GameObject sign = Resettable("Sign", new Vector3(20f, 3f, 0f));

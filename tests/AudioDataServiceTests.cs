@@ -1,6 +1,6 @@
 /*
- * Tests of the audio analysis and band data (jobs 23 to 25), the saved data (26, 27) and the ad and
- * analytics services (28, 29), on the example's scenes and assets; then the rules they rest on:
+ * Tests of the audio analysis and band data, the saved data and the ad and analytics services,
+ * on the example's scenes and assets; then the rules they rest on:
  * where Play(startSecond) lands, corrupt save files, analytics before readiness.
  */
 using System.Text;
@@ -43,7 +43,7 @@ namespace JumpingCube.Tests
         static string[] AnalyticsLines() => Host.Log.Where(line => line.StartsWith("Analytics event: ")).ToArray();
 
         [Fact]
-        public void Job23_SpectrumLightsTheTonesBandAndBuffersFall()
+        public void SpectrumLightsTheTonesBandAndBuffersFall()
         {
             Host.LoadScene("Desert");
             var spectrum = Find<AudioSpectrum>("Music");
@@ -69,7 +69,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job24_BandDataPlaysPausesResumesStopsAndEndsByItself()
+        public void BandDataPlaysPausesResumesStopsAndEndsByItself()
         {
             PlayerData.FinishTutorialJump();
             StartMenu();
@@ -109,7 +109,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job25_BandsAndFreqsViewTheSameArrays()
+        public void BandsAndFreqsViewTheSameArrays()
         {
             AudioData data = Assets.levels[0].demoAudioData;
             data.SetBandSize(10);
@@ -124,7 +124,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job26_ProgressIsSavedAndReadOnTheNextStart()
+        public void ProgressIsSavedAndReadOnTheNextStart()
         {
             string file = Path.Combine(dataPath, "jc.data");
             Assert.Equal(new[] { "Desert", "BarnDance" }, PlayerData.GetAllAvailableLevels());
@@ -146,7 +146,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job27_KeyValueStoreAndTextFiles()
+        public void KeyValueStoreAndTextFiles()
         {
             Assert.True(DataManager.SaveValue("level", 3));
             Assert.True(DataManager.SaveValue("volume", 0.75f));
@@ -178,7 +178,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job28_BannerAndRewardedVideoRoutedByRequest()
+        public void BannerAndRewardedVideoRoutedByRequest()
         {
             StartMenu();
             AdMobManager ads = AdMobManager.Instance;
@@ -213,7 +213,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job29_AnalyticsLogsEachEventOnceReady()
+        public void AnalyticsLogsEachEventOnceReady()
         {
             StartMenu();
             Assert.True(Logged("Init Firebase OK"));

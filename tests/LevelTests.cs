@@ -1,5 +1,5 @@
 /*
- * Tests of a level scene (jobs 13 to 22 of JOBS.md) on the example's levels: starting a level, running
+ * Tests of a level scene on the example's levels: starting a level, running
  * and jumping, crystals, dying, finishing, level events, the dragon, band-driven scenery, scenery
  * motion and the jump tutorial. Then the rules they rest on: ColorOverlay's waiting colour,
  * CameraFollow's offset, out-of-bounds death and PlayerSuperMode.
@@ -40,7 +40,7 @@ namespace JumpingCube.Tests
         static string Scene => SceneManager.GetActiveScene().name;
 
         [Fact]
-        public void Job13_StartLevelFromMenuThenClickToStart()
+        public void StartLevelFromMenuThenClickToStart()
         {
             StartMenu();
             PlayerData.FinishTutorialJump();
@@ -73,7 +73,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job14_TouchJumpsLandsAndGroundAboveInverts()
+        public void TouchJumpsLandsAndGroundAboveInverts()
         {
             Player player = Begin();
             var tail = Field<TailEffect>(player, "tailEffect");
@@ -119,7 +119,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job15_CrystalIsCountedAndResetRestoresIt()
+        public void CrystalIsCountedAndResetRestoresIt()
         {
             Player player = Begin();
             var gm = Find<GameManager>("GameManager");
@@ -141,7 +141,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job16_FrontCollisionKillsAndMenuLoadsAfterFade()
+        public void FrontCollisionKillsAndMenuLoadsAfterFade()
         {
             StartMenu();
             Assets.appManager.RecordPlayLevel(Assets.levels[0]);
@@ -162,7 +162,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job17_GoalRecordsSuccessAndLoadsMenu()
+        public void GoalRecordsSuccessAndLoadsMenu()
         {
             StartMenu();
             Assets.appManager.RecordPlayLevel(Assets.levels[0]);
@@ -177,7 +177,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job18_LevelEventsFireAndResetCenterResetsThem()
+        public void LevelEventsFireAndResetCenterResetsThem()
         {
             Player player = Begin();
             Transform sign = Find("Sign").transform, tower = Find("Tower").transform;
@@ -212,7 +212,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job19_DragonFiresAtTheBeatAndTheFireballKills()
+        public void DragonFiresAtTheBeatAndTheFireballKills()
         {
             Player player = Begin("Volcano");
             var dragon = Find<Animator>("Dragon");
@@ -234,7 +234,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job20_BandDrivenSceneryFollowsTheBands()
+        public void BandDrivenSceneryFollowsTheBands()
         {
             StartMenu();
             WaitFor(() => Find<SpriteRenderer>("BarHeight").size.y > 1f, 3f);
@@ -265,7 +265,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job21_SceneryMoves()
+        public void SceneryMoves()
         {
             Player player = Begin();
             Assert.Null(Host.Find("HiddenOnStart"));
@@ -291,7 +291,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job22_JumpTutorialPausesUntilClickedThenRemovesItself()
+        public void JumpTutorialPausesUntilClickedThenRemovesItself()
         {
             Player player = Begin(tutorialDone: false);
             var music = Find<AudioSource>("Music");

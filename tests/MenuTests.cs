@@ -1,5 +1,5 @@
 /*
- * The menu scene "Main" (jobs 1 to 12 of JOBS.md), driven from the boot scene through clicks,
+ * The menu scene "Main", driven from the boot scene through clicks,
  * swipes and keys, and the rules beneath it: the reward roll, unlocking with too few crystals or
  * for free, results of a level not owned, and the reward dialog's text and locked buttons.
  */
@@ -62,7 +62,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job1_BootLoadsMenuAndKeepsManagers()
+        public void BootLoadsMenuAndKeepsManagers()
         {
             StartMenu();
 
@@ -75,7 +75,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job2_MenuOpensWithRunningPlayerButtonsAndFadeIn()
+        public void MenuOpensWithRunningPlayerButtonsAndFadeIn()
         {
             PlayerData.EarnExtraCrystal(1500);
             StartMenu();
@@ -100,7 +100,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job3_SwipeChangesColourThenLoopsPreviewMusicDrivingBars()
+        public void SwipeChangesColourThenLoopsPreviewMusicDrivingBars()
         {
             StartMenu();
             AudioSource music = MenuMusic;
@@ -127,7 +127,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job4_ClickOnOwnedLevelRecordsPlayAndLoadsIt()
+        public void ClickOnOwnedLevelRecordsPlayAndLoadsIt()
         {
             StartMenu();
 
@@ -146,7 +146,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job5_UnlockLevelWithCrystals()
+        public void UnlockLevelWithCrystals()
         {
             PlayerData.EarnExtraCrystal(150);
             StartMenu();
@@ -170,7 +170,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job6_TryLockedLevelByVideoRecordsNothing()
+        public void TryLockedLevelByVideoRecordsNothing()
         {
             StartMenu();
             SelectVolcano();
@@ -192,7 +192,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job7_SkinPageBuyAndApplySkins()
+        public void SkinPageBuyAndApplySkins()
         {
             PlayerData.EarnExtraCrystal(100);
             StartMenu();
@@ -226,7 +226,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job8_TeamAndMusicAuthorInfo()
+        public void TeamAndMusicAuthorInfo()
         {
             StartMenu();
             var dialogs = Find<CanvasGroup>("Dialogs");
@@ -248,7 +248,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job9_FinishedLevelGivesCrystalsClearRewardAndVideoBonus()
+        public void FinishedLevelGivesCrystalsClearRewardAndVideoBonus()
         {
             PlayerData.FinishTutorialJump();
             StartMenu();
@@ -288,7 +288,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job10_TutorialOnFirstRunClicksFirstLevel()
+        public void TutorialOnFirstRunClicksFirstLevel()
         {
             StartMenu();
 
@@ -303,7 +303,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job11_EscapeMovesAppToBack()
+        public void EscapeMovesAppToBack()
         {
             StartMenu();
             Func<int> moves = () => Host.Log.Count(line => line.Contains("Android: com.unity3d.player.UnityPlayer.currentActivity.moveTaskToBack(True)"));
@@ -323,7 +323,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job12_ClickPlaysClickSound()
+        public void ClickPlaysClickSound()
         {
             StartMenu();
 

@@ -1,6 +1,6 @@
 /*
- * Tests of the level-authoring tools and the other inspector buttons (jobs 30 to 36 of JOBS.md) on
- * the example's scenes, and of the BitStrap examples (jobs 37 and 38). Then the rules they rest on:
+ * Tests of the level-authoring tools and the other inspector buttons on the example's scenes, and
+ * of the BitStrap examples. Then the rules they rest on:
  * the analyst's time window, kept markers and config index; interpolation with too few targets or
  * more per gap; sorting by index or without renaming; a jump without gravity; a graph with nothing
  * or bad text stored.
@@ -26,7 +26,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job30_GenerateCubePlacesMarkersOnBandBeats()
+        public void GenerateCubePlacesMarkersOnBandBeats()
         {
             AudioDataAnalyst analyst = Analyst();
             Call(analyst, "GenerateCube");
@@ -57,7 +57,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job31_GenerateFillsBetweenBeats()
+        public void GenerateFillsBetweenBeats()
         {
             Host.LoadScene("Desert");
             var tool = Find<GenerateInterpolation>("Interpolation");
@@ -83,7 +83,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job32_SortOrdersChildrenAndRenamesByTime()
+        public void SortOrdersChildrenAndRenamesByTime()
         {
             Host.LoadScene("Desert");
             Call(Find<SortChildTransform>("Sorter"), "Sort");
@@ -108,7 +108,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job33_CalculateMovingInfoFillsJump()
+        public void CalculateMovingInfoFillsJump()
         {
             PlayerSetting setting = Assets.playerSetting;
             Call(setting, "CalculateMovingInfo");
@@ -123,7 +123,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job34_MenuButtonsSetBarHeightsAndPlaySounds()
+        public void MenuButtonsSetBarHeightsAndPlaySounds()
         {
             StartMenu();
             var bar = Find<FreqBandHeight>("BarHeight");
@@ -145,7 +145,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job34_LevelButtonsResetTriggerAndPlay()
+        public void LevelButtonsResetTriggerAndPlay()
         {
             Host.LoadScene("Desert");
             var bonus = Find<Bonus>("Crystal1");
@@ -182,7 +182,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job34_DragonButtonAddsTargetBeat()
+        public void DragonButtonAddsTargetBeat()
         {
             Host.LoadScene("Volcano");
             var fire = Find<DragonFireController>("Dragon");
@@ -196,7 +196,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job35_ProbeLogsHitsToTheRight()
+        public void ProbeLogsHitsToTheRight()
         {
             Host.LoadScene("Examples");
             Host.Step(2);
@@ -206,7 +206,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job36_GetALotOfCrystalButtonGivesAndShowsCrystals()
+        public void GetALotOfCrystalButtonGivesAndShowsCrystals()
         {
             StartMenu();
             Click("GetALotOfCrystal");
@@ -216,7 +216,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job37_GetComponentInParentIncludingInactiveLogsRigidbody()
+        public void GetComponentInParentIncludingInactiveLogsRigidbody()
         {
             Host.LoadScene("Examples");
             Press("ComponentExample", "GetComponentInParentIncludingInactive");
@@ -227,7 +227,7 @@ namespace JumpingCube.Tests
         }
 
         [Fact]
-        public void Job38_GraphKeepsSharedAndCircularLinksThroughCopy()
+        public void GraphKeepsSharedAndCircularLinksThroughCopy()
         {
             var graph = ScriptableObject.CreateInstance<MyGraph>();
             var a = new MyGraphNode { x = 1, y = 2, value = 3 };
